@@ -41,7 +41,7 @@ public class FRC_Controller : Singleton<FRC_Controller>
             FirebaseRemoteConfig.ActivateFetched();
 
             RefrectProperties();
-        });
+        }, TaskScheduler.FromCurrentSynchronizationContext());
 
     }
 

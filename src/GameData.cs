@@ -75,12 +75,6 @@ public enum LEVELCLEARINFO
     ALL
 }
 
-public enum DIFFICULT_LEVEL {
-	EASY,
-	HARD,
-	SPECIAL,
-}
-
 public enum BACK_TYPE
 {
 	NONE,

@@ -18,6 +18,7 @@ public class STAGECLEAR {
 //	레벨 보상 받았는지 체크
 //
 //------------------------------------------------------------------
+[System.Serializable]
 public class LEVELREWARD {
 	/// <summary>
 	/// Each pair records a clear and whether its reward was already taken, once for a normal clear

@@ -463,7 +463,7 @@ public class TutorialManager : MonoBehaviour
             {
                 currBoard = arr[i, z];
 
-                if (currBoard.CurrType == PROPERTY_TYPE.EMPTY)
+                if (currBoard.CurrType == PROPERTY_TYPE.NONE)
                 {
                     continue;
                 }

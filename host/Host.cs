@@ -1,0 +1,103 @@
+// Unity's part for the host and the tests: scenes and prefabs by name, frames, and the typed commands.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public static class Host
+{
+    /// <summary>The scenes the game loads by name, each built as the Unity scene holds it.</summary>
+    public static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>
+    {
+        ["Login"] = LoginScene.Build,
+    };
+
+    /// <summary>Seconds of frames run after each command, so tweens and popups settle.</summary>
+    public const float Settle = 0.5f;
+
+    static bool hooked;
+
+    public static void Start(string dataPath, string scene = "Login")
+    {
+        EngineLoop.Reset();
+        Application.persistentDataPath = dataPath;
+        Prefabs.Register();
+        if (!hooked)
+        {
+            SceneManager.sceneLoaded += (s, mode) => { if (Scenes.TryGetValue(s.name, out Action build)) EngineLoop.Build(() => SceneKit.Scope(build)); };
+            hooked = true;
+        }
+        SceneManager.LoadScene(scene);
+        EngineLoop.RunSeconds(1f);
+    }
+
+    public static string Command(string[] w)
+    {
+        switch (w[0])
+        {
+            case "tap": Tap(string.Join(" ", w.Skip(1))); break;
+            case "drop": Drop(int.Parse(w[1]), int.Parse(w[2])); break;
+            case "set": Set(w[1], float.Parse(w[2], CultureInfo.InvariantCulture)); break;
+            case "center": Center(w[1]); break;
+            case "back": EngineLoop.PressKey(KeyCode.Escape); break;
+            case "wait": EngineLoop.RunSeconds(float.Parse(w[1], CultureInfo.InvariantCulture)); return null;
+            case "pause": EngineLoop.SetPaused(true); break;
+            case "resume": EngineLoop.SetPaused(false); break;
+            default: return "unknown command: " + w[0];
+        }
+        EngineLoop.RunSeconds(Settle);
+        return null;
+    }
+
+    public static string PathOf(GameObject g) => g.transform.parent == null ? g.name : PathOf(g.transform.parent.gameObject) + "/" + g.name;
+
+    /// <summary>The first active object whose name, or the end of whose path, is <paramref name="name"/>.</summary>
+    public static GameObject Find(string name)
+    {
+        GameObject found = EngineLoop.AllObjects.FirstOrDefault(g => g.activeInHierarchy && (g.name == name || PathOf(g).EndsWith("/" + name)));
+        if (found == null) throw new ArgumentException("no active object " + name);
+        return found;
+    }
+
+    /// <summary>A click as NGUI's camera delivers it: press, release, click.</summary>
+    public static void Tap(string name)
+    {
+        GameObject g = Find(name);
+        g.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+        g.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+        g.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
+    }
+
+    public static void Set(string name, float value) => Find(name).GetComponent<UIProgressBar>().value = value;
+
+    public static void Center(string name)
+    {
+        GameObject child = Find(name);
+        child.GetComponentInParent<UICenterOnChild>().CenterOn(child.transform);
+    }
+
+    public static void Drop(int row, int col) => throw new InvalidOperationException("no board in this scene");
+
+    public static string Show()
+    {
+        var sb = new StringBuilder();
+        foreach (GameObject g in EngineLoop.AllObjects.Where(o => o.activeInHierarchy))
+        {
+            var parts = new List<string>();
+            foreach (Component c in g.GetComponents<Component>())
+            {
+                if (c is UILabel l && l.enabled) parts.Add("\"" + l.text + "\"");
+                else if (c is UISprite s && s.enabled && !string.IsNullOrEmpty(s.spriteName)) parts.Add("sprite " + s.spriteName);
+                else if (c is UIButton b) parts.Add(b.isEnabled ? "button" : "button (disabled)");
+                else if (c is UIToggle t) parts.Add(t.value ? "toggle on" : "toggle off");
+                else if (c is UIProgressBar p) parts.Add("value " + p.value.ToString("0.##", CultureInfo.InvariantCulture));
+                else if (c is UIEventListener && !parts.Contains("button")) parts.Add("button");
+            }
+            if (parts.Count > 0) sb.Append(PathOf(g)).Append(": ").AppendLine(string.Join(", ", parts));
+        }
+        return sb.ToString();
+    }
+}
