@@ -13,6 +13,8 @@ public static class Host
     public static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>
     {
         ["Login"] = LoginScene.Build,
+        ["Lobby"] = LobbyScene.Build,
+        ["InGame"] = InGameScene.Build,
     };
 
     /// <summary>Seconds of frames run after each command, so tweens and popups settle.</summary>
@@ -54,10 +56,15 @@ public static class Host
 
     public static string PathOf(GameObject g) => g.transform.parent == null ? g.name : PathOf(g.transform.parent.gameObject) + "/" + g.name;
 
-    /// <summary>The first active object whose name, or the end of whose path, is <paramref name="name"/>.</summary>
+    /// <summary>
+    /// The first active object whose name, or the end of whose path, is <paramref name="name"/>;
+    /// NAME#K is the K-th of them, as `show` numbers objects that share a path.
+    /// </summary>
     public static GameObject Find(string name)
     {
-        GameObject found = EngineLoop.AllObjects.FirstOrDefault(g => g.activeInHierarchy && (g.name == name || PathOf(g).EndsWith("/" + name)));
+        int k = 1, cut = name.LastIndexOf('#');
+        if (cut > 0 && int.TryParse(name.Substring(cut + 1), out k)) name = name.Substring(0, cut);
+        GameObject found = EngineLoop.AllObjects.Where(g => g.activeInHierarchy && (g.name == name || PathOf(g).EndsWith("/" + name))).Skip(k - 1).FirstOrDefault();
         if (found == null) throw new ArgumentException("no active object " + name);
         return found;
     }
@@ -79,13 +86,16 @@ public static class Host
         child.GetComponentInParent<UICenterOnChild>().CenterOn(child.transform);
     }
 
-    public static void Drop(int row, int col) => throw new InvalidOperationException("no board in this scene");
+    public static void Drop(int row, int col) => InGameScene.Drop(row, col);
 
     public static string Show()
     {
         var sb = new StringBuilder();
+        var seen = new Dictionary<string, int>();
         foreach (GameObject g in EngineLoop.AllObjects.Where(o => o.activeInHierarchy))
         {
+            string path = PathOf(g);
+            seen[path] = seen.TryGetValue(path, out int n) ? n + 1 : 1;
             var parts = new List<string>();
             foreach (Component c in g.GetComponents<Component>())
             {
@@ -93,11 +103,12 @@ public static class Host
                 else if (c is UISprite s && s.enabled && !string.IsNullOrEmpty(s.spriteName)) parts.Add("sprite " + s.spriteName);
                 else if (c is UIButton b) parts.Add(b.isEnabled ? "button" : "button (disabled)");
                 else if (c is UIToggle t) parts.Add(t.value ? "toggle on" : "toggle off");
+                else if (c is UITexture x && x.enabled && x.mainTexture != null) parts.Add("texture " + x.mainTexture.name);
                 else if (c is UIProgressBar p) parts.Add("value " + p.value.ToString("0.##", CultureInfo.InvariantCulture));
                 else if (c is UIEventListener && !parts.Contains("button")) parts.Add("button");
             }
-            if (parts.Count > 0) sb.Append(PathOf(g)).Append(": ").AppendLine(string.Join(", ", parts));
+            if (parts.Count > 0) sb.Append(path).Append(seen[path] > 1 ? "#" + seen[path] : "").Append(": ").AppendLine(string.Join(", ", parts));
         }
-        return sb.ToString();
+        return sb.Append(InGameScene.Board()).ToString();
     }
 }

@@ -6,8 +6,13 @@ public static partial class SceneKit
 {
     static string[] Names<E>() where E : struct, Enum => Array.FindAll(Enum.GetNames(typeof(E)), n => Convert.ToInt32(Enum.Parse<E>(n)) >= 0 && n != "MAX");
 
+    static partial void CompleteLobby(Component c);
+    static partial void CompleteInGame(Component c);
+
     static void Complete(Component c)
     {
+        CompleteLobby(c);
+        CompleteInGame(c);
         if (c is PopupBase popup)
         {
             if (popup.popupTarget.GetComponent<UITweener>() == null) Tween<TweenScale>(popup.popupTarget);

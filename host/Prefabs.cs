@@ -10,9 +10,11 @@ public static class Prefabs
         Prefab("Store/StoreItem", () => SceneKit.Add<GenerateStore>("StoreItem").gameObject);
         Prefab("Character/StoreCharacter", () => SceneKit.Add<CharacterGenerate>("StoreCharacter").gameObject);
         Prefab("LoadingPanel", () => SceneKit.Add<UISprite>("LoadingPanel").gameObject);
+        LobbyScene.Prefabs();
+        InGameScene.Prefabs();
     }
 
-    static void Prefab(string path, Func<GameObject> build)
+    public static void Prefab(string path, Func<GameObject> build)
     {
         EngineLoop.RegisterPrefab(path, () =>
         {

@@ -80,9 +80,9 @@ public static partial class SceneKit
     {
         if (type == typeof(GameObject)) return Node(name, parent);
         if (type == typeof(Transform)) return Node(name, parent).transform;
-        if (type == typeof(UITweener)) return Node(name, parent).AddComponent<TweenScale>();
+        if (type == typeof(UITweener)) return Tween<TweenScale>(Node(name, parent));
         if (type == typeof(UIWidget) || type == typeof(UIBasicSprite)) return Add<UISprite>(name, parent);
-        if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
+        if (type.IsArray) return type.GetArrayRank() > 1 ? null : Array.CreateInstance(type.GetElementType(), 0);
         if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract) return null;
         if (Shared.TryGetValue(type, out Component shared)) return shared;
         return Add(type, name, parent);
@@ -93,6 +93,7 @@ public static partial class SceneKit
     {
         var items = new T[count];
         for (int i = 0; i < count; i++) items[i] = Add<T>(names != null ? names(i) : field + "_" + i, parent ?? owner.transform);
+        if (names != null) foreach (T item in items) if (item is UIToggle tab) tab.group = owner.GetInstanceID() + field.GetHashCode();
         FieldInfo f = owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
         f.SetValue(owner, f.FieldType.IsArray ? items : (object)new List<T>(items));
         return items;

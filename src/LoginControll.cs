@@ -117,7 +117,7 @@ public class LoginControll : MonoBehaviour
 
         AppLovin.InitializeSdk();
 
-        UILabel label = googleLoginButton.GetComponentInChildren<UILabel>();
+        UILabel label = googleLoginButton.GetComponentInChildren<UILabel>(true);
         label.text = "Play Game";
         label.transform.localPosition = new Vector3(40,0,0);
         pgsIcon.enabled = true;
@@ -495,9 +495,7 @@ public class LoginControll : MonoBehaviour
         loginPanel.gameObject.SetActive(false);
         UITweener tween = gameButtonPanel.GetComponent<UITweener>();       
 
-        // The tween is used before its null check, so a missing UITweener throws here instead of
-        // being skipped.
-        tween.gameObject.SetActive(true);
+        gameButtonPanel.gameObject.SetActive(true);
         if (tween != null)
         {
             tween.PlayForward();

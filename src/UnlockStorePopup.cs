@@ -68,7 +68,7 @@ public class UnlockStorePopup : PopupBase
         // Until a kind is shown, the target defaults to the current character kind.
         newCharInt = GlobalManager.Instance.GetCharacterKind;
 
-        confirmLabel = confirmListener.GetComponentInChildren<UILabel>();
+        confirmLabel = confirmListener.GetComponentInChildren<UILabel>(true);
 
     }
 

@@ -40,7 +40,12 @@ public class MegacoolGifPreview : MonoBehaviour
 
 public class Megacool
 {
-    public static readonly Megacool Instance = new Megacool();
+    public static Megacool Instance { get; private set; } = new Megacool();
+
+    static Megacool()
+    {
+        EngineLoop.Resetting += () => Instance = new Megacool();
+    }
     public static event Action<MegacoolEvent> OnReceivedShareOpened, OnSentShareOpened;
     public event Action<MegacoolEvent> ReceivedShareOpened, SentShareOpened, LinkClicked;
     public event Action CompletedSharing;

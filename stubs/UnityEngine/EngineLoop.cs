@@ -30,8 +30,12 @@ namespace UnityEngine
         public static string LastOpenedURL;
         public static IEnumerable<GameObject> AllObjects => objects.Where(o => !o.destroyed).ToArray();
 
+        /// <summary>Raised by Reset, which stands for a new start of the program: stand-ins drop what only a running process keeps.</summary>
+        public static event Action Resetting;
+
         public static void Reset()
         {
+            Resetting?.Invoke();
             foreach (GameObject g in objects.Concat(prefabs.Values))
             {
                 g.destroyed = true;

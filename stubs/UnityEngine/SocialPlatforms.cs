@@ -15,7 +15,12 @@ namespace UnityEngine.SocialPlatforms
 
     internal class LocalUser : ILocalUser
     {
-        internal static readonly LocalUser Current = new LocalUser();
+        internal static LocalUser Current = new LocalUser();
+
+        static LocalUser()
+        {
+            EngineLoop.Resetting += () => Current = new LocalUser();
+        }
 
         public bool authenticated { get; private set; }
         public string userName { get { return authenticated ? "Player" : string.Empty; } }

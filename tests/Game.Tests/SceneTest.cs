@@ -1,0 +1,36 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Runs the game from a fresh save folder through the host's scene builders, as a player at the host's prompt.
+/// </summary>
+public abstract class SceneTest : IDisposable
+{
+    protected readonly string data = Directory.CreateTempSubdirectory("game-test").FullName;
+
+    protected void Start(string scene = "Login") => Host.Start(data, scene);
+
+    /// <summary>Restarts the program on the same save folder.</summary>
+    protected void Restart(string scene = "Login") => Host.Start(data, scene);
+
+    protected static void Do(string command) => Assert.Null(Host.Command(command.Split(' ')));
+
+    protected static GameObject Find(string name) => Host.Find(name);
+
+    protected static bool Shown(string name) => EngineLoop.AllObjects.Any(g => g.activeInHierarchy && (g.name == name || Host.PathOf(g).EndsWith("/" + name)));
+
+    protected static T Get<T>(string name) where T : Component => Host.Find(name).GetComponent<T>();
+
+    protected static GlobalManager Global => GlobalManager.Instance;
+
+    public void Dispose()
+    {
+        EngineLoop.Reset();
+        Directory.Delete(data, true);
+    }
+}
