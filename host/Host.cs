@@ -29,7 +29,11 @@ public static class Host
         Prefabs.Register();
         if (!hooked)
         {
-            SceneManager.sceneLoaded += (s, mode) => { if (Scenes.TryGetValue(s.name, out Action build)) EngineLoop.Build(() => SceneKit.Scope(build)); };
+            SceneManager.sceneLoaded += (s, mode) =>
+            {
+                Console.WriteLine("Scene " + s.name);
+                if (Scenes.TryGetValue(s.name, out Action build)) EngineLoop.Build(() => SceneKit.Scope(build));
+            };
             hooked = true;
         }
         SceneManager.LoadScene(scene);

@@ -30,7 +30,7 @@ public class ChapterGenerate : MonoBehaviour
 
         for (int i = 0; i < gap; i++)
         {
-            generate[i].name = string.Format("Stage_{0}", maxNum.Equals(20) ? i + 1 : startNum + (i + 1));
+            generate[i].name = string.Format("Stage_{0}", maxNum.Equals(20) ? i + 1 : startNum + i);
 
             // Stage numbers run from 1 when maxNum is 20, otherwise from startNum. For example,
             // start 21 gives stages 21, 22 and so on.
