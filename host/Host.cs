@@ -15,6 +15,7 @@ public static class Host
         ["Login"] = LoginScene.Build,
         ["Lobby"] = LobbyScene.Build,
         ["InGame"] = InGameScene.Build,
+        ["TestTutorial"] = TutorialScene.Build,
     };
 
     /// <summary>Seconds of frames run after each command, so tweens and popups settle.</summary>

@@ -8,11 +8,13 @@ public static partial class SceneKit
 
     static partial void CompleteLobby(Component c);
     static partial void CompleteInGame(Component c);
+    static partial void CompleteTutorial(Component c);
 
     static void Complete(Component c)
     {
         CompleteLobby(c);
         CompleteInGame(c);
+        CompleteTutorial(c);
         if (c is PopupBase popup)
         {
             if (popup.popupTarget.GetComponent<UITweener>() == null) Tween<TweenScale>(popup.popupTarget);
