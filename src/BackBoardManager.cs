@@ -979,7 +979,7 @@ public class DragBoard : UIDragDropItem {
                 }
 
                //터치가 되는 시점에서 캐릭터를 알림.
-                currBlockMap.ResetBackBoard();
+                currBlockMap.ResetBackBoard(false);
                 currBlockMap.OnBackBoardAction();
             }
         }

@@ -139,7 +139,7 @@ public class GenerateBackBoard : MonoBehaviour
         DummySprite.enabled = false;
         guideBalloon.SetActive(false);
 
-        guideBalloonLabel = guideBalloon.GetComponentInChildren<UILabel>();
+        guideBalloonLabel = guideBalloon.GetComponentInChildren<UILabel>(true);
     }
 
     public void ResetBackBoard(MAP_DATA data, 
