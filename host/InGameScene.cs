@@ -17,8 +17,7 @@ public static class InGameScene
         SceneKit.One<UnlockPopup>(root);
         SceneKit.One<PreviewGifPopup>(root);
         SceneKit.One<SpotMng>(root).gameObject.SetActive(false);
-        SceneKit.One<TargetInfo>(root);
-        SceneKit.Add<TargetEffectManager>("TargetEffectManager", root, t => t.prefabObject = (GameObject)Resources.Load(TargetEffectPath));
+        Targets(root);
         // GameMng hides these at its Start; placed before it, they have had their own Start by then (the result popup's star count).
         SceneKit.Add<ResultPopupManager>("resultPopup", root);
         SceneKit.Add<InfModResultManager>("infModResultPopup", root);
@@ -27,11 +26,7 @@ public static class InGameScene
         SceneKit.Add<RewardManager>("rewardManager", root);
         SceneKit.Add<GameMng>("GameMng", root, g =>
         {
-            // The board sits above the character, which the player drags onto a tile.
-            g.backBoardManager = SceneKit.Add<BackBoardManager>("backBoardManager", g.transform, b => b.gameObject.AddComponent<UIGrid>());
-            g.backBoardManager.transform.localPosition = new Vector3(-200f, 250f, 0f);
-            g.dragBoard = SceneKit.Add<DragBoard>("dragBoard", g.transform);
-            g.dragBoard.transform.localPosition = new Vector3(0f, -300f, 0f);
+            (g.backBoardManager, g.dragBoard) = Board(g.transform);
             g.finger = g.dragBoard.transform.Find("Finger").GetComponent<UISprite>();
             g.fingerTween = g.finger.GetComponent<TweenPosition>();
             // The opening fades its own panel out when started.
@@ -56,6 +51,23 @@ public static class InGameScene
             g.addTimeButton = buttons[1];
             g.boardCountButton = buttons[2];
         });
+    }
+
+    /// <summary>The target marker and the effects that fly to it, as the scenes with a board hold them.</summary>
+    public static void Targets(Transform root)
+    {
+        SceneKit.One<TargetInfo>(root);
+        SceneKit.Add<TargetEffectManager>("TargetEffectManager", root, t => t.prefabObject = (GameObject)Resources.Load(TargetEffectPath));
+    }
+
+    /// <summary>The board on its grid above the character, which the player drags onto a tile.</summary>
+    public static (BackBoardManager, DragBoard) Board(Transform parent)
+    {
+        BackBoardManager board = SceneKit.Add<BackBoardManager>("backBoardManager", parent, b => b.gameObject.AddComponent<UIGrid>());
+        board.transform.localPosition = new Vector3(-200f, 250f, 0f);
+        DragBoard drag = SceneKit.Add<DragBoard>("dragBoard", parent);
+        drag.transform.localPosition = new Vector3(0f, -300f, 0f);
+        return (board, drag);
     }
 
     public static void Prefabs()

@@ -497,6 +497,8 @@ public class TutorialManager : MonoBehaviour
     /// </summary>
     public void LoadMapData(int stageNum)
     {
+        // Each map starts with an empty capture queue, so STEP_22 dequeues a cell of its own round.
+        coreMng.ClearQueue();
         backBoardManager.LoadTutorialMapData(stageNum, OnClickTileEvent);
 
         // BoardCount
