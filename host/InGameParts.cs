@@ -36,12 +36,18 @@ public static partial class SceneKit
                 t.infTimeProgress.transform.SetParent(t.infinityUI.transform, false);
                 foreach (UILabel l in Many<UILabel>(t, "nextItemLabel", 5, i => "round" + (i + 1))) Add<UISprite>("item", l.transform);
                 Many<UISprite>(t, "nextItemSprites", 5, i => "sign" + (i + 1));
+                t.nextSprite.spriteName = "infinity_play_round_next";
                 break;
             case ResultPopupManager r:
                 Many<StarControll>(r, "starControll", 3);
                 foreach (Component b in new Component[] { r.homeListener, r.reStartListener, r.nextListener, r.storeListener }) b.transform.SetParent(r.bottomObj.transform, false);
                 break;
-            case InfModResultManager r: Many<StarControll>(r, "starControll", 3); break;
+            case InfModResultManager r:
+                // The NEW marks show as a sprite; the gold continue button is a UIButton the popup enables.
+                Many<StarControll>(r, "starControll", 3);
+                foreach (NewEffect n in new[] { r.newRound, r.newScore }) n.gameObject.AddComponent<UISprite>().spriteName = "new";
+                r.continueGoldListener.gameObject.AddComponent<UIButton>();
+                break;
             case NewEffect n:
                 Tween<TweenScale>(n.gameObject);
                 Tween<TweenScale>(Node("glow", n.transform));

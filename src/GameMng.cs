@@ -1131,8 +1131,8 @@ public class GameMng : MonoBehaviour
 
         roundNum = 1;
         totalRemainTime = 0;
-        topUI.SetRound(roundNum);
         topUI.SetLast(backBoardManager.RoundCount);
+        topUI.SetRound(roundNum);
         Singleton<TargetInfo>.Instance.SetEndRound(backBoardManager.RoundCount);
 
         characterSkill.SetCharacterSkillButton(Singleton<GlobalManager>.Instance.GetCharacterSkill());

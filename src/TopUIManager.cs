@@ -127,8 +127,7 @@ public class TopUIManager : MonoBehaviour
         // default case.
         SetItem(nextItemLabel[nextItemLabel.Count - 1], ITEM_KIND.MAX);
 
-        // Hides the next arrow when this block reaches lastRound; with lastRound -1 it is always
-        // hidden.
+        // Hides the next arrow when this block reaches lastRound.
         if(startRound >=lastRound - 4)
         {
             nextSprite.enabled = false;
