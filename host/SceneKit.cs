@@ -12,7 +12,7 @@ public static partial class SceneKit
     public static readonly Dictionary<Type, Component> Shared = new Dictionary<Type, Component>();
 
     /// <summary>Game components that stand in many places, each its own: never shared.</summary>
-    static readonly HashSet<Type> Parts = new HashSet<Type> 
+    static readonly HashSet<Type> Parts = new HashSet<Type>
     {
         typeof(UIClickTweenerButton), typeof(CharacterGenerate), typeof(StarControll), typeof(LoginRewardItem), typeof(DifficultGenerate),
         typeof(GenerateStore), typeof(GenerateSelect), typeof(GenerateBackBoard), typeof(ChapterGenerate), typeof(StageGenerate),
@@ -28,11 +28,10 @@ public static partial class SceneKit
         finally { Shared.Clear(); foreach (var kv in outer) Shared[kv.Key] = kv.Value; }
     }
 
-    public static GameObject Node(string name, Transform parent = null, bool active = true)
+    public static GameObject Node(string name, Transform parent = null)
     {
         var g = new GameObject(name);
         if (parent != null) g.transform.SetParent(parent, false);
-        g.SetActive(active);
         return g;
     }
 
