@@ -26,10 +26,7 @@ public class ChallengeTests : SceneTest
     /// </summary>
     void Enter(int level = 1, Action before = null)
     {
-        Start();
-        foreach (string c in new[] { "tap gdprPopup/confirmListener", "tap guestLoginButton", "tap CommonPopup/confirmListener", "wait 1",
-            "tap CommonPopup/confirmListener", "back" })
-            Do(c);
+        StartAsGuest();
         Global.SaveCloudData.levelState = 81;
         before?.Invoke();
         Choose(level);
@@ -57,13 +54,7 @@ public class ChallengeTests : SceneTest
         return left;
     }
 
-    static MAP_DATA At(int row, int col) => Get<GenerateBackBoard>($"board_{row}_{col}").CurrData;
-
-    static string Text(string name) => Get<UILabel>(name).text;
-
     static int Time() => int.Parse(Text("infTimeLabel"));
-
-    static string Scene => SceneManager.GetActiveScene().name;
 
     static string[] Strip() => Enumerable.Range(1, 5).Select(i => Text("round" + i)).ToArray();
 

@@ -30,22 +30,15 @@ public class InGameTests : SceneTest
         }
     }
 
-    static MAP_DATA At(int row, int col) => Tile(row, col).CurrData;
-
     static GenerateBackBoard Tile(int row, int col) => Get<GenerateBackBoard>($"board_{row}_{col}");
 
-    static string Text(string name) => Get<UILabel>(name).text;
-
     static int Time() => int.Parse(Text("normalTimeLabel"));
-
-    static string Scene => SceneManager.GetActiveScene().name;
 
     [Fact]
     public void AStageStartedFromTheLobbyOpensOnItsFirstRoundWithTimeMovesTargetsAndTheGuides()
     {
-        Start();
-        foreach (string command in new[] { "tap gdprPopup/confirmListener", "tap guestLoginButton", "tap CommonPopup/confirmListener", "wait 1",
-            "tap CommonPopup/confirmListener", "back", "tap startButton", "tap LevelGen(Clone)/listener", "wait 2", "tap Stage_1/listener",
+        StartAsGuest();
+        foreach (string command in new[] { "tap startButton", "tap LevelGen(Clone)/listener", "wait 2", "tap Stage_1/listener",
             "tap startPopup/startEventListener", "wait 2" })
             Do(command);
         // The first stage of the first difficulty begins with the opening.

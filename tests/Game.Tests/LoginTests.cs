@@ -9,18 +9,6 @@ using Xunit;
 
 public class LoginTests : SceneTest
 {
-    /// <summary>Starts for the first time, agrees to GDPR and plays as a guest.</summary>
-    void StartAsGuest()
-    {
-        Start();
-        Do("tap gdprPopup/confirmListener");
-        Do("tap guestLoginButton");
-        Do("tap CommonPopup/confirmListener");
-        Do("wait 1");
-        Do("tap CommonPopup/confirmListener");
-        Do("back");
-    }
-
     [Fact]
     public void FirstStartAsksForConsentAndAgreeingIsKept()
     {

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -18,7 +19,22 @@ public abstract class SceneTest : IDisposable
     /// <summary>Restarts the program on the same save folder.</summary>
     protected void Restart(string scene = "Login") => Host.Start(data, scene);
 
+    /// <summary>Starts for the first time, agrees to GDPR, plays as a guest and closes the daily reward.</summary>
+    protected void StartAsGuest()
+    {
+        Start();
+        foreach (string command in new[] { "tap gdprPopup/confirmListener", "tap guestLoginButton", "tap CommonPopup/confirmListener", "wait 1",
+            "tap CommonPopup/confirmListener", "back" })
+            Do(command);
+    }
+
     protected static void Do(string command) => Assert.Null(Host.Command(command.Split(' ')));
+
+    protected static string Text(string name) => Get<UILabel>(name).text;
+
+    protected static MAP_DATA At(int row, int col) => Get<GenerateBackBoard>($"board_{row}_{col}").CurrData;
+
+    protected static string Scene => SceneManager.GetActiveScene().name;
 
     protected static GameObject Find(string name) => Host.Find(name);
 

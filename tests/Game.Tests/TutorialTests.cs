@@ -9,9 +9,8 @@ public class TutorialTests : SceneTest
     /// <summary>Signs in as a guest and opens the tutorial from the title screen's Options.</summary>
     void OpenTutorial()
     {
-        Start();
-        Steps("tap gdprPopup/confirmListener", "tap guestLoginButton", "tap CommonPopup/confirmListener", "wait 1",
-            "tap CommonPopup/confirmListener", "back", "tap optionButton", "tap tutorailEvent", "wait 1");
+        StartAsGuest();
+        Steps("tap optionButton", "tap tutorailEvent", "wait 1");
     }
 
     static void Steps(params string[] commands)
@@ -22,10 +21,6 @@ public class TutorialTests : SceneTest
     static string Speech => Get<UILabel>("speachLabel").text;
 
     static string Mission => Get<UILabel>("missionLabel").text;
-
-    static MAP_DATA At(int row, int col) => Get<GenerateBackBoard>($"board_{row}_{col}").CurrData;
-
-    static string Scene => SceneManager.GetActiveScene().name;
 
     [Fact]
     public void TheTutorialRunsItsFourRoundsByBubblesAndDropsAndReturnsToTheSceneItCameFromRecorded()
