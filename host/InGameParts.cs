@@ -52,12 +52,8 @@ public static partial class SceneKit
                 Tween<TweenScale>(n.gameObject);
                 Tween<TweenScale>(Node("glow", n.transform));
                 break;
-            case GoldRewardPopup p: Many<UILabel>(p, "titleLabel", 1); break;
-            case ItemGuidePopup p: Many<UILabel>(p, "titleLabel", 1); break;
-            case UnlockPopup p: Many<UILabel>(p, "titleLabel", 1); break;
             case PreviewGifPopup p: Many<UILabel>(p, "titleLabel", 2); break;
             case ContinuePopup p:
-                Many<UILabel>(p, "titleLabel", 1);
                 p.scrollView.gameObject.AddComponent<BoxCollider>();
                 p.ADListener.gameObject.AddComponent<UIButton>();
                 Tween<TweenScale>(p.ADListener.gameObject);

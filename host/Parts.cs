@@ -20,6 +20,8 @@ public static partial class SceneKit
             if (popup.popupTarget.GetComponent<UITweener>() == null) Tween<TweenScale>(popup.popupTarget);
             popup.backTween.duration = 0.2f;
             popup.backTween.enabled = false;
+            // A popup's title stands in one label unless its part says otherwise.
+            if (popup.GetType().GetField("titleLabel")?.GetValue(popup) is UILabel[] { Length: 0 }) Many<UILabel>(popup, "titleLabel", 1);
         }
         switch (c)
         {
@@ -29,14 +31,8 @@ public static partial class SceneKit
                 Tween<TweenScale>(u.tweenTarget);
                 u.tweenTarget.AddComponent<UISprite>();
                 Add<UILabel>("label", u.confirmListener.transform);
-                Many<UILabel>(u, "titleLabel", 1);
                 break;
-            case CommonPopup p:
-                Many<UILabel>(p, "titleLabel", 1);
-                p.scrollView.gameObject.AddComponent<BoxCollider>();
-                break;
-            case CheckBoxPopup p: Many<UILabel>(p, "titleLabel", 1); break;
-            case NoAdPurchasePopup p: Many<UILabel>(p, "titleLabel", 1); break;
+            case CommonPopup p: p.scrollView.gameObject.AddComponent<BoxCollider>(); break;
             case HelpPopup h: Many<UIToggle>(h, "toggle", 2, i => ((HelpPopup.TOGGLE_KIND)i).ToString()); break;
             case DifficultPopup d:
                 Many<UIToggle>(d, "levelButtons", 2, i => Names<DIFFICULT_LEVEL>()[i]);
