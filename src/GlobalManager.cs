@@ -72,6 +72,7 @@ public class GlobalManager : Singleton<GlobalManager>
         SaveCloudData.ReviewCount = SecurityPlayerPrefs.GetInt("ReviewCount", SaveCloudData.ReviewCount);
         SaveCloudData.ReviewEnd |= SecurityPlayerPrefs.GetInt("ReviewEnd") == 1;
         SaveCloudData.isTutorial |= PlayerPrefs.GetInt("SaveTutorial", 0) == 1;
+        SaveCloudData.eventPopupId = Math.Max(SaveCloudData.eventPopupId, SecurityPlayerPrefs.GetInt("EVENT_ID", -1));
         CheckLevelState();
         DifficultLoadStage(SelectDifficult.ToString());
     }
@@ -94,6 +95,7 @@ public class GlobalManager : Singleton<GlobalManager>
         {
             SaveCloudData = JsonUtility.FromJson<TotalSaveData>(json);
             PlayerPrefs.SetString("SaveData", json);
+            SaveCloudData.eventPopupId = Math.Max(SaveCloudData.eventPopupId, SecurityPlayerPrefs.GetInt("EVENT_ID", -1));
             CheckLevelState();
             DifficultLoadStage(SelectDifficult.ToString());
         }

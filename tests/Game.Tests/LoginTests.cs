@@ -260,9 +260,17 @@ public class LoginTests : SceneTest
         string original = File.ReadAllText(values);
         try
         {
-            File.WriteAllText(values, original.Replace("\"info_popup_on\": false", "\"info_popup_on\": true")
-                .Replace("\"event_popup_on\": false", "\"event_popup_on\": true"));
+            string on = original.Replace("\"info_popup_on\": false", "\"info_popup_on\": true")
+                .Replace("\"event_popup_on\": false", "\"event_popup_on\": true");
+            File.WriteAllText(values, on);
             StartAsGuest();
+            Assert.Equal("A gift for you: 3 hints.", Get<UILabel>("CommonPopup/contentLabel").text);
+            Do("back");
+
+            Restart();
+            Assert.Equal("Welcome back!", Get<UILabel>("CommonPopup/contentLabel").text);
+            File.WriteAllText(values, on.Replace("\"event_id\": 1", "\"event_id\": 2"));
+            Restart();
             Assert.Equal("A gift for you: 3 hints.", Get<UILabel>("CommonPopup/contentLabel").text);
             Do("tap CommonPopup/centerConfirmListener");
             Assert.Equal(3, Global.GetItemCount(ITEM_KIND.HINT_ITEM));
