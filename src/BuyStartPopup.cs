@@ -127,7 +127,7 @@ public class BuyStartPopup : PopupBase
     /// <param name="centeredObject"></param>
     private void OnCenterItem(GameObject centeredObject)
     {
-        if(centeredObject.Equals(null))
+        if(centeredObject == null)
             return;
         
         // Only centred children carrying CharacterGenerate update the character panel.

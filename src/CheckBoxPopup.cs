@@ -103,6 +103,7 @@ public class CheckBoxPopup : PopupBase
         Singleton<SoundManager>.Instance.PlayEffectSound(EFFECT_SOUND_TYPE.CONFIRM);
 
         PlayTween(false);
+        Singleton<PopupManager>.Instance.DelEscape(this);
     }
 
     void OnClickCancle(GameObject go)

@@ -99,17 +99,18 @@ public class CommonPopup : PopupBase
     
     void OnClickConfirm(GameObject go)
     {
-        // The close tween starts before the callback runs. The delegates are cleared only after
-        // the callback returns.
+        // The close tween starts before the callback runs. The delegates are cleared before it,
+        // so a callback that shows this popup again keeps the callbacks it passes.
         PlayTween(false);
 
-        if (confirmDelegate != null)
-        {
-            confirmDelegate();
-        }
-
+        ActionDelegate confirm = confirmDelegate;
         cancleDelegate = null;
         confirmDelegate = null;
+
+        if (confirm != null)
+        {
+            confirm();
+        }
 
         Singleton<SoundManager>.Instance.PlayEffectSound(EFFECT_SOUND_TYPE.CONFIRM);
     }
@@ -147,15 +148,20 @@ public class CommonPopup : PopupBase
     }
 
     /// <summary>
-    /// Escape runs the cancel callback after the base escape handling.
+    /// Escape runs the cancel callback after the base escape handling, and clears both callbacks
+    /// as the buttons do.
     /// </summary>
     protected override void EscFuncion()
     {
         base.EscFuncion();
 
-        if (cancleDelegate != null)
+        ActionDelegate cancle = cancleDelegate;
+        cancleDelegate = null;
+        confirmDelegate = null;
+
+        if (cancle != null)
         {
-            cancleDelegate();
+            cancle();
         }
     }
 

@@ -103,6 +103,9 @@ public class GameOverPopupManager : PopupBase
     protected override void EscFuncion()
     {
         Singleton<PopupManager>.Instance.DelEscape(this);
-        homeEvnet();
+        if (homeEvnet != null)
+        {
+            homeEvnet();
+        }
     }
 }

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Gold reward notice with one centred confirm button or a confirm/cancel pair. The callbacks are
-/// cleared after either button is clicked.
+/// cleared after either button is clicked or the back key is pressed.
 /// </summary>
 public class GoldRewardPopup : PopupBase
 {
@@ -41,8 +41,8 @@ public class GoldRewardPopup : PopupBase
 				break;
 		}
 
-		// A null argument keeps whatever callback an earlier show left behind. Only the click
-		// handlers clear them.
+		// A null argument keeps whatever callback an earlier show left behind. The click handlers
+		// and the back key clear them.
 		if (_confirm != null)
 		{
 			confirmDelegate = _confirm;
@@ -109,6 +109,8 @@ public class GoldRewardPopup : PopupBase
 		SoundManager.Instance.PlayEffectSound(EFFECT_SOUND_TYPE.CANCLE);
 
 		PlayTween(false);
+
+		PopupManager.Instance.DelEscape(this);
 	}
 	
 	protected override void PlayTween(bool isFoward, bool isReset = false)
@@ -136,9 +138,13 @@ public class GoldRewardPopup : PopupBase
 		// The back key acts as cancel. It starts the close tween, then runs the cancel callback.
 		base.EscFuncion();
 
-		if (cancleDelegate != null)
+		ActionDelegate cancle = cancleDelegate;
+		cancleDelegate = null;
+		confirmDelegate = null;
+
+		if (cancle != null)
 		{
-			cancleDelegate();
+			cancle();
 		}
 	}
 }

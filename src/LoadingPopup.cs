@@ -29,6 +29,7 @@ public class LoadingPopup : Singleton<LoadingPopup>
         EnablePopup(true);
 
         isEnd = false;
+        StopAllCoroutines();
         StartCoroutine(checkTimer());
 
         // Only the timeout path invokes and clears this callback. EndLoading stops the timer, so

@@ -62,8 +62,8 @@ public class LoginRewardItem : MonoBehaviour
                 break;
         }
 
-        // A reward already received keeps its button in the state it was in and gets no click
-        // handler, and the method returns before the normal styling is applied.
+        // A reward already received gets its button disabled by SetComplete and no click handler,
+        // and the method returns before the normal styling is applied.
         if(rewardState == LOGIN_REWARD.RECEIVED)
         {
             SetComplete(true);
@@ -102,6 +102,7 @@ public class LoginRewardItem : MonoBehaviour
     {
         blindSprite.gameObject.SetActive(isBlind);
         checkObject.SetActive(isBlind);
+        getButton.isEnabled = false;
         edgeSprite.spriteName = "reward_day_outline_off";
         daySprite.spriteName = "reward_day_normal_off";
     }

@@ -80,9 +80,9 @@ public class LoginRewardPopup : PopupBase
          
         if(temp >= 1)
         {
-            // The limit Count - 1 keeps rewardCount + 1 a valid index. On the last slot, later
-            // days do not advance the index.
-            if (rewardCount < itemList.Count - 1)
+            // The limit Count - 1 keeps rewardCount + 1 a valid index of the reward list. On its
+            // last day, later days do not advance the index.
+            if (rewardCount < infos.rewardList.Count - 1)
             {
                 Singleton<GlobalManager>.Instance.SaveCloudData.rewardLastestTime = currenTime.ToString();
                 SecurityPlayerPrefs.SetString("LastestLoginTime", currenTime.ToString());                
@@ -259,6 +259,7 @@ public class LoginRewardPopup : PopupBase
     {
         Singleton<SoundManager>.Instance.PlayEffectSound(EFFECT_SOUND_TYPE.CANCLE);
         PlayTween(false);
+        Singleton<PopupManager>.Instance.DelEscape(this);
     }
 
     /// <summary>

@@ -38,8 +38,8 @@ public class PopupManager : Singleton<PopupManager>
                 if (keyValue.Value == popup)
                 {
                     popups.Remove(keyValue.Key);
-                    // index follows the last non-null entry met while enumerating. With no entries
-                    // left it becomes 1.
+                    // index follows the largest key that still holds a popup. With no entries left
+                    // it becomes 1.
                     index = FindLastIndex() + 1;
 
                     if (index < 0)
@@ -80,12 +80,13 @@ public class PopupManager : Singleton<PopupManager>
     }
 
     /// <summary>
-    /// Example: with keys 0 and 1 and index 2, back calls Esc on key 1 and leaves index at 1. Key
-    /// index - 1 must exist or the lookup throws.
+    /// Example: with keys 0 and 2 and index 3, back calls Esc on key 2; the next back reaches key 0,
+    /// as CheckNull sets index past the largest key left first.
     /// </summary>
     public bool EscapeFuncion()
     {
         bool result = false;
+        CheckNull();
         if (popups.Count > 0)
         {
             --index;
@@ -108,7 +109,7 @@ public class PopupManager : Singleton<PopupManager>
         int lastIndex = 0;
         foreach (KeyValuePair<int, PopupBase> keyValue in popups)
         {
-            if (keyValue.Value != null)
+            if (keyValue.Value != null && keyValue.Key > lastIndex)
             {
                 lastIndex = keyValue.Key;
             }

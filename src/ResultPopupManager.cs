@@ -509,6 +509,9 @@ public class ResultPopupManager : PopupBase
 		}
 		else
 		{
+			// One frame first, so StartCoroutine has handed back the handle that is cleared here.
+			yield return null;
+
 			EnableBottom(true);
 
 			stargageCrt = null;

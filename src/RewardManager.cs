@@ -162,14 +162,17 @@ public class RewardManager : MonoBehaviour
 
 	private void EndEffect()
 	{
-		if(buttonEvent != null)
-		{
-			buttonEvent.Invoke();
-			// Cleared after one call, so the callback fires once per EnableEffect.
-			buttonEvent = null;
-		}
+		// Cleared and hidden before the call, so the callback fires once per EnableEffect and a
+		// callback that shows the next reward keeps it.
+		BunttonEvent action = buttonEvent;
+		buttonEvent = null;
 
 		gameObject.SetActive(false);
+
+		if(action != null)
+		{
+			action.Invoke();
+		}
 	}
 
 	public void OnClickOK()

@@ -233,7 +233,8 @@ public class StorePopup : PopupBase
 
         GlobalManager.Instance.SelectCharacter(characterId);
 
-        equipped.SetEquip(false);
+        if (equipped != null)
+            equipped.SetEquip(false);
 
         equipped = go.GetComponent<GenerateStore>();
 

@@ -58,7 +58,7 @@ public class UnlockPopup : PopupBase
         }
 
         // A null argument keeps whatever callback was stored before. Both callbacks are cleared
-        // only after one of them runs.
+        // when either button is pressed.
         if(_confirm != null)
         {
             confirmDelegate = _confirm;
@@ -87,7 +87,7 @@ public class UnlockPopup : PopupBase
 
         base.ShowPopup();
 
-        if(newMark.gameObject != null)
+        if(newMark != null)
         {
             newMark.PlayEffect();
         }
@@ -100,10 +100,11 @@ public class UnlockPopup : PopupBase
         if(confirmDelegate != null)
         {
             confirmDelegate();
-            // Clearing both callbacks stops them from carrying over into the next showing.
-            cancleDelegate = null;
-			confirmDelegate = null;
         }
+
+        // Clearing both callbacks stops them from carrying over into the next showing.
+        cancleDelegate = null;
+		confirmDelegate = null;
 
 		SoundManager.Instance.PlayEffectSound(EFFECT_SOUND_TYPE.CONFIRM);
 
@@ -115,9 +116,10 @@ public class UnlockPopup : PopupBase
         if(cancleDelegate != null)
         {
             cancleDelegate();
-			cancleDelegate = null;
-			confirmDelegate = null;
         }
+
+		cancleDelegate = null;
+		confirmDelegate = null;
 
 		SoundManager.Instance.PlayEffectSound(EFFECT_SOUND_TYPE.CANCLE);
 

@@ -101,6 +101,7 @@ public class LoginTests : SceneTest
         Do("tap googleLoginButton");
         Assert.True(Shown("dailyRewardPopup"));
         Do("tap day1/getButton");
+        Do("tap day1/getButton");
         Assert.Equal(300, Global.UserGold);
         Assert.Equal("x300", Get<UILabel>("rewardManager/itemLabel").text);
 
@@ -108,7 +109,28 @@ public class LoginTests : SceneTest
         Assert.False(Shown("dailyRewardPopup"));
         Do("tap DailyButton");
         Assert.Equal(LOGIN_REWARD.RECEIVED, Get<LoginRewardItem>("day1").rewardState);
+        Do("tap day1/getButton");
         Assert.Equal(300, Global.UserGold);
+    }
+
+    [Fact]
+    public void DailyRewardDaysAdvanceOnlyAsFarAsTheRewardList()
+    {
+        StartAsGuest();
+        RewardInfos twoDays = new RewardInfos();
+        twoDays.rewardList.Add(new RewardInfo { id = 3, count = 100, state = LOGIN_REWARD.ENABLE });
+        twoDays.rewardList.Add(new RewardInfo { id = 3, count = 200, state = LOGIN_REWARD.READY });
+        Global.SaveCloudData.rewardData = JsonUtility.ToJson(twoDays);
+        Global.SaveData();
+
+        Restart();
+        for (int day = 0; day < 3; day++)
+        {
+            Global.SaveCloudData.rewardLastestTime = System.DateTime.Now.AddDays(-1).ToString();
+            Do("tap DailyButton");
+        }
+        Assert.Equal(1, Global.SaveCloudData.rewardCount);
+        Assert.True(Get<UIButton>("day2/getButton").isEnabled);
     }
 
     [Fact]
@@ -333,12 +355,46 @@ public class LoginTests : SceneTest
     public void BackKeyClosesTheTopPopupThenOffersToQuit()
     {
         StartAsGuest();
+        Do("tap DailyButton");
+        Do("tap dailyRewardPopup/cancelListener");
+        Do("wait 1");
         Do("tap optionButton");
         Do("back");
         Assert.False(Shown("optiontPopup"));
         Do("back");
         Assert.Equal("UI_EXIT_Confirm", Get<UILabel>("CommonPopup/contentLabel").text);
+
+        Do("back");
+        Do("tap storeButton");
+        Do("tap store_02/buyEventListner");
+        Do("tap CommonPopup/centerConfirmListener");
+        Assert.False(EngineLoop.QuitRequested);
+        Do("wait 1");
+        Do("back");
+        Do("back");
         Do("tap CommonPopup/confirmListener");
         Assert.True(EngineLoop.QuitRequested);
+    }
+
+    [Fact]
+    public void BackKeyClosesTheNewestOfSeveralOpenPopups()
+    {
+        StartAsGuest();
+        foreach (string button in new[] { "NoAdPurchaseButton", "optionButton", "googleButton", "storeButton",
+            "optiontPopup/eventListener", "DailyButton", "GoogleButtonsPopup/bgButton" })
+            Do("tap " + button);
+        Do("wait 1");
+
+        Do("back");
+        Do("wait 1");
+        Assert.False(Shown("dailyRewardPopup"));
+        Assert.True(Shown("storePopup"));
+        Do("back");
+        Do("back");
+        Do("wait 1");
+        Assert.False(Shown("storePopup"));
+        Assert.False(Shown("NoAdPurchasePopup"));
+        Do("back");
+        Assert.Equal("UI_EXIT_Confirm", Get<UILabel>("CommonPopup/contentLabel").text);
     }
 }
