@@ -29,6 +29,7 @@ public class AdManager : Singleton<AdManager>
     private bool isInitHnadle = false;
 
     bool isRewardReady = false;
+    bool isRewardClosed = false;
     public bool isInterstitialAd = false;
     public bool isRewardAd = false;
 
@@ -64,18 +65,18 @@ public class AdManager : Singleton<AdManager>
         AdRequest requestBanner = new AdRequest.Builder().Build();
         if (isTest)
         {
-            request.TestDevices.Add("SIMULATOR");
+            requestBanner.TestDevices.Add("SIMULATOR");
         }
         bannerView.LoadAd(requestBanner);
 
         AdRequest requestReward = new AdRequest.Builder().Build();
         if (isTest)
         {
-            request.TestDevices.Add("SIMULATOR");
+            requestReward.TestDevices.Add("SIMULATOR");
         }
         rewrardBasedVideoAd.OnAdCompleted += HandleOnRewardVideoAdCompleted;
         rewrardBasedVideoAd.OnAdClosed += HandleOnRewardVideoAdClosed;
-        rewrardBasedVideoAd.LoadAd(request, android_reward_id);         
+        rewrardBasedVideoAd.LoadAd(requestReward, android_reward_id);         
         
     }
 
@@ -118,15 +119,11 @@ public class AdManager : Singleton<AdManager>
         // A new video is requested at once, so the next show can find one loaded.
         VideoLoadReset();
 
-        // If the video closed early, the close callback runs now and the reward callback never
-        // runs. If it completed, the reward is deferred to Update.
+        // If the video closed early, the close callback is deferred to Update and the reward
+        // callback never runs. If it completed, the reward is deferred to Update.
         if (isRewardReady == false)
         {
-            if (closeADsDelegate != null)
-            {
-                closeADsDelegate();
-                closeADsDelegate = null;
-            }
+            isRewardClosed = true;
         }
         else
         {
@@ -188,6 +185,17 @@ public class AdManager : Singleton<AdManager>
             isRewardReady = false;
             ResetAD();
         }
+
+        if (isRewardClosed == true)
+        {
+            if (closeADsDelegate != null)
+            {
+                closeADsDelegate();
+                closeADsDelegate = null;
+            }
+            Singleton<LoadingPopup>.Instance.EndLoading();
+            isRewardClosed = false;
+        }
     }
 
     public void ResetAD()
@@ -200,6 +208,9 @@ public class AdManager : Singleton<AdManager>
 
         if (interstitialAd.IsLoaded() == false)
         {
+            // The spent ad is released before the fresh one replaces it.
+            interstitialAd.OnAdClosed -= HandleOnInterstitialAdClosed;
+            interstitialAd.Destroy();
             interstitialAd = new InterstitialAd(android_interstitial_id);
             AdRequest request = new AdRequest.Builder().Build();
             interstitialAd.LoadAd(request);
@@ -221,9 +232,9 @@ public class AdManager : Singleton<AdManager>
 
     public void ShowInterstitialAd()
     {
-        // Without an ad, the waiting callback runs and loading ends, so the caller is not left
-        // waiting.
-        if (interstitialAd.Equals(null))
+        // Without a loaded ad, the waiting callback runs and loading ends, so the caller is not
+        // left waiting.
+        if (interstitialAd.IsLoaded() == false)
         {
             ResetAD();
             if (adsDelegate != null)

@@ -96,6 +96,9 @@ namespace GoogleMobileAds.Api
             Debug.Log("Interstitial ad shown: " + adUnitId);
             OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
+
+        // A destroyed interstitial is released and can no longer be shown.
+        public void Destroy() { loaded = false; }
     }
 
     public class RewardBasedVideoAd
