@@ -22,14 +22,13 @@ public static class CommonUtil
 	//------------------------------------------------------------------
 	public static string ScreenCaptures()
 	{
-		// Drops the last path segment to save one folder above persistentDataPath; a path with no
-		// slash makes LastIndexOf return -1 and Substring throw.
+		// On mobile the capture's file name is taken relative to persistentDataPath, so the
+		// returned path is built there too.
 		string screenshotPath = Application.persistentDataPath;
-		screenshotPath = screenshotPath.Substring(0, screenshotPath.LastIndexOf('/'));
 		screenshotPath = Path.Combine(screenshotPath, "ScreenShot.png");
 		// The capture is written at the end of the frame, so the file is not there yet when this
 		// method returns.
-		ScreenCapture.CaptureScreenshot(screenshotPath);
+		ScreenCapture.CaptureScreenshot("ScreenShot.png");
 		return screenshotPath;
 	}
 
