@@ -235,9 +235,8 @@ public class BackBoardManager : MonoBehaviour
 
         Singleton<TargetEffectManager>.Instance.SetScale(boardSize);
 
-        // MAX_WIDTH_SIZE / maxCount is integer division, done before the cast, so the Ceil has
-        // nothing to round. Example: 390 / 7 = 55, not 55.71.
-        grid.cellWidth = grid.cellHeight = Mathf.Ceil((float)(MAX_WIDTH_SIZE / maxCount));
+        // Cells are rounded up to whole units. Example: 390 / 7 = 55.71 gives 56.
+        grid.cellWidth = grid.cellHeight = Mathf.Ceil((float)MAX_WIDTH_SIZE / maxCount);
     }
 
     //BackBoard 생성.
@@ -949,8 +948,8 @@ public class DragBoard : UIDragDropItem {
 
     protected override void OnPress(bool isPressed)
     {
-        if ((getState != null && getState.Invoke().Equals(GAME_STATE.EFFECT))
-            || getState() == GAME_STATE.WAIT_START || getState() == GAME_STATE.RESULT)
+        if (getState != null && (getState.Invoke().Equals(GAME_STATE.EFFECT)
+            || getState() == GAME_STATE.WAIT_START || getState() == GAME_STATE.RESULT))
             return;
 
         if (isPressed)
@@ -989,8 +988,8 @@ public class DragBoard : UIDragDropItem {
     protected override void OnDrag(Vector2 delta)
     {
 
-        if ((getState != null && getState.Invoke().Equals(GAME_STATE.EFFECT))
-            || getState() == GAME_STATE.WAIT_START)
+        if (getState != null && (getState.Invoke().Equals(GAME_STATE.EFFECT)
+            || getState() == GAME_STATE.WAIT_START))
             return;
 
         // Clears the guide line left on the tile from the previous frame before looking for the
@@ -1029,8 +1028,8 @@ public class DragBoard : UIDragDropItem {
 
     public override void StartDragging()
     {
-        if ((getState != null && getState.Invoke().Equals(GAME_STATE.EFFECT))
-            || getState() == GAME_STATE.WAIT_START)
+        if (getState != null && (getState.Invoke().Equals(GAME_STATE.EFFECT)
+            || getState() == GAME_STATE.WAIT_START))
             return;
 
 

@@ -1723,8 +1723,8 @@ public class GameMng : MonoBehaviour
             timeManager.StopTimer();
 
             // A bonus item roll happens after every fifth cleared round (rounds 5, 10, ...), using
-            // the challenge thresholds. When the roll misses every band, the method returns
-            // without scheduling SetNextRound, so the next round is not set up from here.
+            // the challenge thresholds. When the roll misses every band, no item is given and the
+            // next round is set up as after any other round.
             if ((roundNum - 1) % 5 == 0 && (roundNum - 1) != 0)
             {
                 int num = UnityEngine.Random.Range(1, 1001);
@@ -1737,6 +1737,7 @@ public class GameMng : MonoBehaviour
                     rewardKind = ITEM_KIND.ADD_BOARD_COUNT;
                 else
                 {
+                    Invoke("SetNextRound", 1);
                     return;
                 }
                 Singleton<GlobalManager>.Instance.AddItemCount(rewardKind, 1);
@@ -1764,7 +1765,8 @@ public class GameMng : MonoBehaviour
         dragBoard.SetCursorSize(backBoardManager.width > backBoardManager.height ?
                                       backBoardManager.width :
                                       backBoardManager.height);
-        currBoardCount = backBoardManager.GetMapdata.boardCount + Singleton<GlobalManager>.Instance.GetCharacterAbillity(ITEM_KIND.ADD_BOARD_COUNT);
+        maxBoardCount = backBoardManager.GetMapdata.boardCount + Singleton<GlobalManager>.Instance.GetCharacterAbillity(ITEM_KIND.ADD_BOARD_COUNT);
+        currBoardCount = maxBoardCount;
         boardCountLabel.text = currBoardCount.ToString();
         timeManager.Time = backBoardManager.GetMapdata.time + Singleton<GlobalManager>.Instance.GetCharacterAbillity(ITEM_KIND.ADD_TIME);
         timeManager.ResetTimer();
@@ -1875,8 +1877,8 @@ public class GameMng : MonoBehaviour
                 break;
         }
         GameObject effectObj = Instantiate(Resources.Load(effectStr)) as GameObject;
-        effectObj.transform.localScale = Vector3.one * 0.8f * backBoardManager.BoardSize;
         effectObj.transform.parent = effectPanel.transform;
+        effectObj.transform.localScale = Vector3.one * 0.8f * backBoardManager.BoardSize;
         // The effect is placed on the second target cell, so a capture must report at least two
         // target cells.
         effectObj.transform.localPosition = tagetBoard[1].transform.localPosition;

@@ -619,6 +619,7 @@ public class GenerateBackBoard : MonoBehaviour
     
     public void OnAutoHint()
     {
+        OffBackBoardGuide();
         OnBackBoardGuide();
         // The guide hides itself after GlobalManager.enableHintTime seconds unless
         // OffBackBoardGuide runs first.

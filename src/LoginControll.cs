@@ -661,8 +661,8 @@ public class LoginControll : MonoBehaviour
         }
         else
         {
-            // DateTime.Parse reads back a value that ToString wrote, using the current culture; if
-            // the culture changes between runs, the parse can throw.
+            // The date is written in the sortable "s" form, which DateTime.Parse reads back whatever
+            // the culture is now.
             DateTime tempLastTime = DateTime.Parse(lastDate);
 
             // Only calendar dates are compared, so 23:59 followed by 00:01 counts as one day; a
@@ -676,7 +676,7 @@ public class LoginControll : MonoBehaviour
 
         // This is written after the check, so the automatic popup opens at most once per calendar
         // day, however often CheckNewReward runs.
-        SecurityPlayerPrefs.SetString("LastestCheckTime", time.Date.ToString());
+        SecurityPlayerPrefs.SetString("LastestCheckTime", time.Date.ToString("s"));
     }
 
     public void NoAdPurchasePopupShow()

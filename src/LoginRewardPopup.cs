@@ -51,8 +51,8 @@ public class LoginRewardPopup : PopupBase
                 
         string _loginTime = Singleton<GlobalManager>.Instance.SaveCloudData.rewardEndTime;
 
-        // DateTime.Parse throws if the stored string is empty or not in a format the current
-        // culture can parse.
+        // Dates are written in the sortable "s" form, which DateTime.Parse reads in any culture.
+        // It throws if the stored string is empty or in a form the current culture can't parse.
         DateTime endTime = DateTime.Parse(_loginTime);
         DateTime currenTime = DateTime.Now;
                         
@@ -84,7 +84,7 @@ public class LoginRewardPopup : PopupBase
             // last day, later days do not advance the index.
             if (rewardCount < infos.rewardList.Count - 1)
             {
-                Singleton<GlobalManager>.Instance.SaveCloudData.rewardLastestTime = currenTime.ToString();
+                Singleton<GlobalManager>.Instance.SaveCloudData.rewardLastestTime = currenTime.ToString("s");
                 SecurityPlayerPrefs.SetString("LastestLoginTime", currenTime.ToString());                
 
                 // The new count is written to both local prefs and cloud data so the two stores
@@ -104,7 +104,7 @@ public class LoginRewardPopup : PopupBase
             {
                 if (infos.rewardList[rewardCount].state == LOGIN_REWARD.READY)
                 {
-                    Singleton<GlobalManager>.Instance.SaveCloudData.rewardLastestTime = currenTime.ToString();
+                    Singleton<GlobalManager>.Instance.SaveCloudData.rewardLastestTime = currenTime.ToString("s");
                     SecurityPlayerPrefs.SetString("LastestLoginTime", currenTime.ToString());
 
                     infos.rewardList[rewardCount].state = LOGIN_REWARD.ENABLE;

@@ -24,8 +24,8 @@ public class TotalSaveData :ISerializationCallbackReceiver
 
 	public bool isTutorial;
 
-	public string clearData;
-	public string clearRewardData;
+	public string clearData = string.Empty;
+	public string clearRewardData = string.Empty;
 
 	public bool INFOCONFIRM;
 
@@ -38,11 +38,11 @@ public class TotalSaveData :ISerializationCallbackReceiver
 	public int ReviewCount = 1;
 	public int rewardCount;
 	/// <summary>
-	/// The defaults use the device's local clock and culture formatting, so reading these strings
-	/// back depends on the same culture.
+	/// The defaults use the device's local clock, written in the sortable "s" form so that they
+	/// read back whatever the device's culture.
 	/// </summary>
-	public string rewardEndTime = System.DateTime.Now.Date.AddDays(10).ToString();
-	public string rewardLastestTime = System.DateTime.Now.ToString();
+	public string rewardEndTime = System.DateTime.Now.Date.AddDays(10).ToString("s");
+	public string rewardLastestTime = System.DateTime.Now.ToString("s");
 	public string rewardData = string.Empty;
 
 	public List<int> ownershipCharacterList = new List<int>();
@@ -91,7 +91,7 @@ public class TotalSaveData :ISerializationCallbackReceiver
 	/// </summary>
 	public void OnAfterDeserialize()
 	{
-		// Calling Length throws if an older save has no such string and the field comes back null.
+		// A save without one of these strings keeps its empty initial value.
 		stageClearData.Clear();
 			if (clearData.Length > 0){
 			// The result is a new object, so any reference held to the old dictionary no longer

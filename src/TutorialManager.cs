@@ -649,8 +649,8 @@ public class TutorialManager : MonoBehaviour
         }
 
         GameObject obj = Instantiate(Resources.Load(effectStr)) as GameObject;
-        obj.transform.localScale = Vector3.one * 0.8f * backBoardManager.BoardSize;
         obj.transform.parent = effectPanel.transform;
+        obj.transform.localScale = Vector3.one * 0.8f * backBoardManager.BoardSize;
         // tagetBoard needs at least two entries, since the effect is placed on the second one.
         obj.transform.localPosition = tagetBoard[1].transform.localPosition;
 

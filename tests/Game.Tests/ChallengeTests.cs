@@ -153,6 +153,37 @@ public class ChallengeTests : SceneTest
     }
 
     [Fact]
+    public void AFifthRoundRollThatMissesEveryItemBandGoesOnToTheNextRound()
+    {
+        // Percentages that sum to 0 leave the whole roll under the last band.
+        Enter(1, () =>
+        {
+            RemoteConfig config = RemoteConfig.Instance;
+            (config.Challenge_Hint_Percent, config.Challenge_TimeAdd_Percent, config.Challenge_Revert_Percent) = (0, 0, 0);
+            foreach (string kind in new[] { "Hint", "TimeAdd", "Revert" }) SecurityPlayerPrefs.SetInt($"Challenge_Mode_{kind}_Percent", 0);
+        });
+        for (int i = 0; i < 5; i++) Win(i);
+        Assert.False(Shown("rewardManager"));
+        Assert.Equal(new[] { "6", "7", "8", "9", "" }, Strip());
+        Assert.Equal(MAP_DATA.ROCK, At(1, 0));
+        int time = Time();
+        Do("wait 2");
+        Assert.True(Time() < time);
+    }
+
+    [Fact]
+    public void ARoundWithMoreMovesThanTheFirstCountsTheMovesUsedFromItsOwn()
+    {
+        Enter();
+        // The second round becomes round 5: 5 moves, 3 at least.
+        JsonDataManager.Instance.chapterDic[1].chapter[0].stage[1] = 5;
+        Win(0);
+        Assert.Equal("5", Text("boardCountLabel"));
+        Do("drop 0 3");
+        Assert.Equal(("4", "1/3"), (Text("boardCountLabel"), Text("minBoardCountLabel")));
+    }
+
+    [Fact]
     public void AGameOverWithContinuesLeftOffersAnAdOnceAndGoldWhileItLastsAndGoesOnRestored()
     {
         Enter(1, () => Global.UserGold = 100);

@@ -114,6 +114,15 @@ public class GlobalManagerTests : SceneTest
     }
 
     [Fact]
+    public void ASaveWithoutTheRecordStringsLoadsWithEmptyRecords()
+    {
+        PlayerPrefs.SetString("SaveData", "{\"userGold\":50}");
+        Global.LoadData();
+        Assert.Equal(50, Global.UserGold);
+        Assert.Empty(Global.SaveCloudData.levelClearRewardData);
+    }
+
+    [Fact]
     public void PeliconPricedCharactersUnlockWhenTheTotalIsReached()
     {
         Global.AddTotalPelicon(1, 0, 9);

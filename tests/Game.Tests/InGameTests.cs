@@ -89,6 +89,20 @@ public class InGameTests : SceneTest
     }
 
     [Fact]
+    public void ACaptureEffectIsSizedToTheBoardWithinItsScaledPanel()
+    {
+        Play(0, 3);
+        // NGUI's root scales the UI down, and the effect panel with it.
+        Transform panel = Get<GameMng>("GameMng").effectPanel.transform;
+        panel.localScale = Vector3.one * 0.5f;
+        Drops((3, 3));
+        Do("drop 3 2");
+        for (int i = 0; i < 40 && panel.childCount == 0; i++) Do("wait 0.05");
+        // A 4x4 board: 0.8 times 6/4.
+        Assert.Equal(1.2f, panel.GetChild(0).localScale.x, 3);
+    }
+
+    [Fact]
     public void WinningEveryRoundOfAStageShowsTheResultWithStarsScoreAndGoldAndSavesThem()
     {
         Play(0, 6);

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Firebase.RemoteConfig;
@@ -131,6 +132,29 @@ public class LoginTests : SceneTest
         }
         Assert.Equal(1, Global.SaveCloudData.rewardCount);
         Assert.True(Get<UIButton>("day2/getButton").isEnabled);
+    }
+
+    [Fact]
+    public void TheDailyRewardDatesStillReadAfterTheDeviceLanguageChanges()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("ko-KR");
+            Start();
+            Do("tap gdprPopup/confirmListener");
+            Do("tap googleLoginButton");
+            Do("tap day1/getButton");
+
+            CultureInfo.CurrentCulture = new CultureInfo("en-US");
+            Restart();
+            // The start runs to its end, which hides the reward effect.
+            Assert.False(Shown("rewardManager"));
+            Do("tap DailyButton");
+            Assert.True(Shown("dailyRewardPopup"));
+            Assert.Equal(LOGIN_REWARD.RECEIVED, Get<LoginRewardItem>("day1").rewardState);
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
     }
 
     [Fact]

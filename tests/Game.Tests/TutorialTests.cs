@@ -60,6 +60,19 @@ public class TutorialTests : SceneTest
     }
 
     [Fact]
+    public void ACaptureEffectIsSizedToTheBoardWithinItsScaledPanel()
+    {
+        OpenTutorial();
+        // NGUI's root scales the UI down, and the effect panel with it.
+        Transform panel = Get<TutorialManager>("TutorialManager").effectPanel.transform;
+        panel.localScale = Vector3.one * 0.5f;
+        Steps(Bottom, Bottom, Drop, Bottom);
+        for (int i = 0; i < 40 && panel.childCount == 0; i++) Do("wait 0.05");
+        // A 5x5 board: 0.8 times 6/5.
+        Assert.Equal(0.96f, panel.GetChild(0).localScale.x, 3);
+    }
+
+    [Fact]
     public void ADropOnAnyTileButTheGuidedOneLeavesTheUserStepWaiting()
     {
         OpenTutorial();
