@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using System.Text;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -119,14 +118,14 @@ public class GameMng : MonoBehaviour
     #region Normal Values
     readonly int AddRestartTime = 10;
 
-    GAME_STATE currentState;
+    GAME_STATE stateBeforeStore;
     bool isReview;
 
     int hintCnt;
     #endregion
     #region Challenge Values
 
-    Stack<int> changeBoardCountStack = new Stack<int>();
+    Stack<int> changeCharacterStack = new Stack<int>();
     #endregion
 
     bool isTimeAddRestart;
@@ -184,7 +183,7 @@ public class GameMng : MonoBehaviour
         }
         #endregion
 
-        dragBoard.blockInspector = new NearBlock(backBoardManager.FindNearTarget);
+        dragBoard.blockInspector = backBoardManager.FindNearTarget;
         dragBoard.getState = GetState;
         resultEffect.result = ShowAd_Success;
         dragBoard.SetCharacter(Singleton<GlobalManager>.Instance.GetCharacterKind);
@@ -390,7 +389,7 @@ public class GameMng : MonoBehaviour
     }
     void OnClickStore() // 상점 보기
     {
-        currentState = gameState;
+        stateBeforeStore = gameState;
         gameState = GAME_STATE.STORE;
         storePopup.ShowPopup(0);
     }
@@ -549,7 +548,7 @@ public class GameMng : MonoBehaviour
             LoadNextLevel();
             return;
         }
-        else if(Singleton<GlobalManager>.Instance.SelectDifficult >= 15)
+        else if(Singleton<GlobalManager>.Instance.SelectDifficult >= ConstCollect.AD_BLOCK_ALL)
         {
             Debug.Log("Current Difficult : " + Singleton<GlobalManager>.Instance.SelectDifficult);
             LoadNextLevel();
@@ -685,7 +684,7 @@ public class GameMng : MonoBehaviour
 			// In challenge mode an ad only plays once ReplayCount exceeds 1. The display ad is
 			// preferred, with the interstitial as fallback. OnGameOver runs as the callback in
 			// every path.
-			if (Singleton<GlobalManager>.Instance.ReplayCount > 1)
+			if (Singleton<GlobalManager>.Instance.ReplayCount > ConstCollect.AD_BLOCK_DIFFICULT_RESTART)
 			{
 				if (Singleton<Unity_ads>.Instance.isReadyVideo())
 				{
@@ -942,8 +941,8 @@ public class GameMng : MonoBehaviour
 
 		// 임시 캐릭터 값 리턴.
 
-		if (changeBoardCountStack.Count > 0)
-            currChangeCharacter = changeBoardCountStack.Pop();
+		if (changeCharacterStack.Count > 0)
+            currChangeCharacter = changeCharacterStack.Pop();
 
         missionBoard.SetLabel(currChangeCharacter);
 
@@ -1126,8 +1125,6 @@ public class GameMng : MonoBehaviour
                                 backBoardManager.height);
 
         gameState = GAME_STATE.WAIT_START;
-        StringBuilder str = new StringBuilder();
-        str.Remove(0, str.Length);
 
         roundNum = 1;
         totalRemainTime = 0;
@@ -1183,7 +1180,7 @@ public class GameMng : MonoBehaviour
             timeManager.StartTimer();
         }
 
-        changeBoardCountStack.Clear();
+        changeCharacterStack.Clear();
 
         Singleton<GlobalManager>.Instance.IntinityCountClear();
         finalGold = 0;
@@ -1195,32 +1192,31 @@ public class GameMng : MonoBehaviour
 
             var hintList = backBoardManager.GetHintArray();
             finger.transform.position = hintList[0].transform.position;
-            UnityEngine.Vector3 vec = finger.transform.localPosition;
-            GuideOn(vec);
+            GuideOn(finger.transform.localPosition);
         }
 
         if (!Singleton<GlobalManager>.Instance.IsInfinty)
         {
-            bool ischar = false;
+            bool hasSpecialChat = false;
             SPECIAL_GUIDECHAT special = SPECIAL_GUIDECHAT.CHAIN;
 
             if (Singleton<GlobalManager>.Instance.SelectDifficult == 0)
             {
                 if (Singleton<GlobalManager>.Instance.selectStage < 3)
                 {
-                    ischar = true;
+                    hasSpecialChat = true;
                     // Tutorial chat ids for stages 0-2 follow right after CHAIN in the enum, so
                     // stage+1 selects the matching entry.
                     special = (SPECIAL_GUIDECHAT)(Singleton<GlobalManager>.Instance.selectStage + 1);
                 }
                 if (Singleton<GlobalManager>.Instance.selectStage == 4)
                 {
-                    ischar = true;
+                    hasSpecialChat = true;
                     special = SPECIAL_GUIDECHAT.KEY;
                 }
             }
 
-            if (ischar)
+            if (hasSpecialChat)
             {
                 guideChat.SetSpecialGuideChat(special);
             }
@@ -1459,17 +1455,15 @@ public class GameMng : MonoBehaviour
     {
 
         // Players who bought ad removal skip every interstitial and go straight to the result.
-        bool isNorAds = Singleton<GlobalManager>.Instance.SaveCloudData.noAdPurchase;
-
-        if(isNorAds == true)
+        if(Singleton<GlobalManager>.Instance.SaveCloudData.noAdPurchase)
         {
             ShowResult();
             return;
         }
 
-        int selectStage = Singleton<GlobalManager>.Instance.selectStage + 1;
+        int stageNumber = Singleton<GlobalManager>.Instance.selectStage + 1;
 
-        if(Singleton<GlobalManager>.Instance.SelectDifficult <= 1)
+        if(Singleton<GlobalManager>.Instance.SelectDifficult <= ConstCollect.AD_BLOCK_DIFFICULT)
         {
             // Difficulty 0 never shows an ad before the result.
             if(Singleton<GlobalManager>.Instance.SelectDifficult == 0)
@@ -1487,9 +1481,9 @@ public class GameMng : MonoBehaviour
                     Singleton<AdManager>.Instance.SetInterstitialDlegate(ShowResult);
                     Singleton<AdManager>.Instance.ShowInterstitialAd();
                 }
-                else if (selectStage % Singleton<RemoteConfig>.Instance.InPlay_Ad_Frequency == 0)
+                else if (stageNumber % Singleton<RemoteConfig>.Instance.InPlay_Ad_Frequency == 0)
                 {
-                    Debug.Log($"Ads : Reward, Stage :{selectStage}");
+                    Debug.Log($"Ads : Reward, Stage :{stageNumber}");
 
                     Singleton<AdManager>.Instance.SetInterstitialDlegate(ShowResult);
                     Singleton<AdManager>.Instance.ShowInterstitialAd();
@@ -1508,9 +1502,9 @@ public class GameMng : MonoBehaviour
                 Singleton<AdManager>.Instance.SetInterstitialDlegate(ShowResult);
                 Singleton<AdManager>.Instance.ShowInterstitialAd();
             }
-            else if (selectStage % Singleton<RemoteConfig>.Instance.InPlay_Ad_Frequency == 0)
+            else if (stageNumber % Singleton<RemoteConfig>.Instance.InPlay_Ad_Frequency == 0)
             {
-                Debug.Log($"Ads : Reward, Stage :{selectStage}");
+                Debug.Log($"Ads : Reward, Stage :{stageNumber}");
 
                 Singleton<AdManager>.Instance.SetInterstitialDlegate(ShowResult);
                 Singleton<AdManager>.Instance.ShowInterstitialAd();
@@ -1528,9 +1522,7 @@ public class GameMng : MonoBehaviour
 
         // Same ad rule as ShowAd_Success, but the game-over screen is the follow-up. The state is
         // set to RESULT first so no tap or item acts while an ad is showing.
-        bool isNorAds = Singleton<GlobalManager>.Instance.SaveCloudData.noAdPurchase;
-
-        if(isNorAds == true)
+        if(Singleton<GlobalManager>.Instance.SaveCloudData.noAdPurchase)
         {
             OnGameOver();
             return;
@@ -1542,8 +1534,8 @@ public class GameMng : MonoBehaviour
         }
         else
         {
-            int selectStage = Singleton<GlobalManager>.Instance.selectStage + 1;
-            if (Singleton<GlobalManager>.Instance.SelectDifficult <= 1)
+            int stageNumber = Singleton<GlobalManager>.Instance.selectStage + 1;
+            if (Singleton<GlobalManager>.Instance.SelectDifficult <= ConstCollect.AD_BLOCK_DIFFICULT)
             {
                 if (Singleton<GlobalManager>.Instance.SelectDifficult == 0)
                 {
@@ -1556,9 +1548,9 @@ public class GameMng : MonoBehaviour
                         Singleton<AdManager>.Instance.SetInterstitialDlegate(OnGameOver);
                         Singleton<AdManager>.Instance.ShowInterstitialAd();
                     }
-                    else if (selectStage % Singleton<RemoteConfig>.Instance.InPlay_Ad_Frequency == 0)
+                    else if (stageNumber % Singleton<RemoteConfig>.Instance.InPlay_Ad_Frequency == 0)
                     {
-                        Debug.Log($"Ads : Reward, Stage :{selectStage}");
+                        Debug.Log($"Ads : Reward, Stage :{stageNumber}");
 
                         Singleton<AdManager>.Instance.SetInterstitialDlegate(OnGameOver);
                         Singleton<AdManager>.Instance.ShowInterstitialAd();
@@ -1577,9 +1569,9 @@ public class GameMng : MonoBehaviour
                     Singleton<AdManager>.Instance.SetInterstitialDlegate(OnGameOver);
                     Singleton<AdManager>.Instance.ShowInterstitialAd();
                 }
-                else if (selectStage % Singleton<RemoteConfig>.Instance.InPlay_Ad_Frequency == 0)
+                else if (stageNumber % Singleton<RemoteConfig>.Instance.InPlay_Ad_Frequency == 0)
                 {
-                    Debug.Log($"Ads : Reward, Stage :{selectStage}");
+                    Debug.Log($"Ads : Reward, Stage :{stageNumber}");
 
                     Singleton<AdManager>.Instance.SetInterstitialDlegate(OnGameOver);
                     Singleton<AdManager>.Instance.ShowInterstitialAd();
@@ -1609,7 +1601,7 @@ public class GameMng : MonoBehaviour
         boardCountLabel.text = currBoardCount.ToString();
 
         timeManager.PauseTimer();
-        changeBoardCountStack.Push(currChangeCharacter);
+        changeCharacterStack.Push(currChangeCharacter);
 
         // The tapped cell is inspected first, then every cell queued by chain captures, one at a
         // time. The loop ends only when the core manager's queue is empty.
@@ -1727,13 +1719,13 @@ public class GameMng : MonoBehaviour
             // next round is set up as after any other round.
             if ((roundNum - 1) % 5 == 0 && (roundNum - 1) != 0)
             {
-                int num = UnityEngine.Random.Range(1, 1001);
+                int roll = UnityEngine.Random.Range(1, 1001);
 
-                if (num > rewardChallengeHint)
+                if (roll > rewardChallengeHint)
                     rewardKind = ITEM_KIND.HINT_ITEM;
-                else if (num > rewardChallengeTimer)
+                else if (roll > rewardChallengeTimer)
                     rewardKind = ITEM_KIND.ADD_TIME;
-                else if (num > rewardChallengeAddBoard)
+                else if (roll > rewardChallengeAddBoard)
                     rewardKind = ITEM_KIND.ADD_BOARD_COUNT;
                 else
                 {
@@ -1771,7 +1763,7 @@ public class GameMng : MonoBehaviour
         timeManager.Time = backBoardManager.GetMapdata.time + Singleton<GlobalManager>.Instance.GetCharacterAbillity(ITEM_KIND.ADD_TIME);
         timeManager.ResetTimer();
         DisplayTimeLabel(timeManager.Time);
-        changeBoardCountStack.Clear();
+        changeCharacterStack.Clear();
         StartCoroutine("startRound");
         if (Singleton<GlobalManager>.Instance.IsInfinty)
         {
@@ -1844,15 +1836,14 @@ public class GameMng : MonoBehaviour
     {
         Singleton<SoundManager>.Instance.PlayEffectSound(EFFECT_SOUND_TYPE.SUMMON);
 
-        // This local shadows the field of the same name and only counts captured cells that carry
-        // a pelicon.
-        int currBoardCount = 0;
+        // Counts only captured cells that carry a pelicon.
+        int peliconCount = 0;
         foreach (var i in board)
         {
             if (i.IsGetPeli())
-                currBoardCount++;
+                peliconCount++;
         }
-        currChangeCharacter += currBoardCount;
+        currChangeCharacter += peliconCount;
 
         foreach (var i in tagetBoard)
         {
@@ -2007,7 +1998,7 @@ public class GameMng : MonoBehaviour
     {
         // Closing the store restores the state saved when it opened, and the timer resumes only if
         // play was active.
-        gameState = currentState;
+        gameState = stateBeforeStore;
         for (int i = 0; i < itemCountLabel.Length; i++)
         {
             SetItemCountLabel((ITEM_KIND)i);
@@ -2167,13 +2158,13 @@ public class GameMng : MonoBehaviour
 
     public void SetReward()
     {
-        int num = UnityEngine.Random.Range(1, 1001);
+        int roll = UnityEngine.Random.Range(1, 1001);
 
-        if (num > rewardStageHint)
+        if (roll > rewardStageHint)
             rewardKind = ITEM_KIND.HINT_ITEM;
-        else if (num > rewardStageTimer)
+        else if (roll > rewardStageTimer)
             rewardKind = ITEM_KIND.ADD_TIME;
-        else if (num > rewardStageAddBoard)
+        else if (roll > rewardStageAddBoard)
             rewardKind = ITEM_KIND.ADD_BOARD_COUNT;
         else
         {
@@ -2249,7 +2240,6 @@ public class GameMng : MonoBehaviour
         int minboard = backBoardManager.GetMapdata.minBoardcount;
         int gaponeboard = minboard + 2;
         int gap = maxBoardCount - currBoardCount;
-        int rearTime = timeManager.GetRearTIme;
         int starScore = 0;
 
         if (gap <= minboard)
