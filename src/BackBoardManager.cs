@@ -117,9 +117,7 @@ public class BackBoardManager : MonoBehaviour
     {
         stageNum = 0;
 
-        int[,] mapData = OnMapDataLoad();
-
-        LoadData(mapData, clickEvet);
+        LoadData(OnMapDataLoad(), clickEvet);
 
         grid.enabled = true;
         grid.repositionNow = true;
@@ -128,8 +126,7 @@ public class BackBoardManager : MonoBehaviour
 
     public void LoadTutorialMapData(int stageNum,OnClickBackBoardDelegate clickEvent)
     {
-        int[,] returnMapData = OnTutorialMapDataLoad(stageNum);
-        LoadData(returnMapData,clickEvent);
+        LoadData(OnTutorialMapDataLoad(stageNum), clickEvent);
 
         grid.enabled = true;
         grid.repositionNow = true;
@@ -246,7 +243,7 @@ public class BackBoardManager : MonoBehaviour
         // new ones.
         backBoard = new GenerateBackBoard[MAX_SIZE, MAX_SIZE];
 
-        GameObject createBackBoard = Resources.Load("BackBoard/BackBoardPrefab") as GameObject;
+        GameObject backBoardPrefab = Resources.Load("BackBoard/BackBoardPrefab") as GameObject;
 
         int[,] tempMapData = new int[MAX_SIZE, MAX_SIZE];
 
@@ -255,7 +252,7 @@ public class BackBoardManager : MonoBehaviour
             for (int width = 0; width < MAX_SIZE; width++)
             {
 
-                GameObject board = Instantiate(createBackBoard) as GameObject;
+                GameObject board = Instantiate(backBoardPrefab) as GameObject;
                 board.transform.parent = grid.transform;
                 board.transform.localScale = new Vector3(0.75f, 0.75f, 0.75f);
                 board.transform.localPosition = Vector3.zero;
@@ -611,52 +608,52 @@ public class BackBoardManager : MonoBehaviour
     //타켓 개수.
     public int GetChangeCount()
     {
-        int type = 0;
+        int changeCount = 0;
 
         int[] stageNumbers = Singleton<JsonDataManager>.Instance.chapterDic[Singleton<GlobalManager>.Instance.selectChapter].chapter[Singleton<GlobalManager>.Instance.selectStage % 20].stage;
 
         for(int i = 0; i < stageNumbers.Length; i++)
         {
-            MapDataRead(stageNumbers[i], ref type);
+            MapDataRead(stageNumbers[i], ref changeCount);
         }
-        Singleton<TargetInfo>.Instance.SetCount(type);
-        return type;
+        Singleton<TargetInfo>.Instance.SetCount(changeCount);
+        return changeCount;
     }
 
     public int GetChangeCount(int num)
     {
-        int type = 0;
+        int changeCount = 0;
 
         int[] stageNumbers = Singleton<JsonDataManager>.Instance.chapterDic[Singleton<GlobalManager>.Instance.selectChapter].chapter[Singleton<GlobalManager>.Instance.selectStage % 20].stage;
 
-        MapDataRead(stageNumbers[num], ref type);
+        MapDataRead(stageNumbers[num], ref changeCount);
 
-        Singleton<TargetInfo>.Instance.SetCount(type);
-        return type;
+        Singleton<TargetInfo>.Instance.SetCount(changeCount);
+        return changeCount;
     }
 
     public int GetTutorialChnageCount(int stageNum)
     {
-        int type = 0;
+        int changeCount = 0;
 
-        MapDataRead(stageNum, ref type);
+        MapDataRead(stageNum, ref changeCount);
 
-        return type;
+        return changeCount;
     }
 
     // 타켓 개수 카운트 해줌..
     public void MapDataRead(int stageNum, ref int changeCount)
     {
-        MapData data = Singleton<JsonDataManager>.Instance.roundDic[stageNum];
+        MapData roundData = Singleton<JsonDataManager>.Instance.roundDic[stageNum];
 
         // A target is counted when the tile value mod 100 is 2 or 8. The hundreds part is dropped,
         // so 102 and 208 count as well.
-        foreach ( MAP_DATA d in data.mapTile)
+        foreach ( MAP_DATA d in roundData.mapTile)
         {
             int temp = (int) d;
             temp %= 100;
 
-            if (temp == 2 || temp == 8)
+            if (temp == (int)MAP_DATA.ENEMY || temp == (int)MAP_DATA.TARGET_TRASH)
             {
                 ++ changeCount;
             }
@@ -668,9 +665,7 @@ public class BackBoardManager : MonoBehaviour
     {
         // Integer division happens first: width*height / 16 is truncated before the multiply.
         // Example: 6x6 = 36, 36 / 16 = 2, score 400; 3x3 = 9 gives 0, score 0.
-        int scaleDef = 200 * ((width * height)/ ORIGINAL_BOARD_SIZE);
-
-        return scaleDef;
+        return 200 * ((width * height)/ ORIGINAL_BOARD_SIZE);
     }
 
     //좌표를 이용해 백보드를 알아냄.
@@ -697,7 +692,7 @@ public class BackBoardManager : MonoBehaviour
         {
             // Only data values strictly between 2 and 30 are sorted. A rock (type 1) returns at
             // once; otherwise the last matching tile's type wins.
-            if ((int)tmp.CurrData > 2 && (int)tmp.CurrData < 30)
+            if (tmp.CurrData > MAP_DATA.ENEMY && tmp.CurrData < MAP_DATA.DUMMY)
             {
                retType = SortGuideObject(tmp.CurrData);
 
@@ -936,9 +931,7 @@ public class DragBoard : UIDragDropItem {
 
     protected Vector3 GetTouchPos()
     {
-        Vector3 retVec = transform.InverseTransformPoint(Camera.main.ScreenToWorldPoint(Input.mousePosition));
-      
-        return retVec;
+        return transform.InverseTransformPoint(Camera.main.ScreenToWorldPoint(Input.mousePosition));
     }
 
     protected override void OnApplicationFocus(bool focus)

@@ -215,9 +215,9 @@ public class GenerateBackBoard : MonoBehaviour
                 int dataNum = hintNum % 100;
                 mapData = (MAP_DATA) dataNum;
                 // 힌트에서는 타겟이 드래곤의 경우 힌트만 우선 보여줌
-                if (dataNum == 2) 
+                if (dataNum == (int)MAP_DATA.ENEMY) 
                     SetBackBoard(BACK_BOARD_TYPE.ENEMY);
-                else if (dataNum == 30) 
+                else if (dataNum == (int)MAP_DATA.DUMMY) 
                     SetBackBoard(BACK_BOARD_TYPE.DUMMY);
                 else 
                     SetBackBoard(BACK_BOARD_TYPE.CHANGE_DUMMY);

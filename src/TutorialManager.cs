@@ -68,12 +68,12 @@ public class TutorialManager : MonoBehaviour
 
         // The drag board reads tutorial state through GetState. Nothing shown sets gameState
         // except StartClearEffect, which sets it to NONE.
-        dragBoard.blockInspector = new NearBlock(backBoardManager.FindNearTarget);
-        dragBoard.getState = new GetState(GetState);
+        dragBoard.blockInspector = backBoardManager.FindNearTarget;
+        dragBoard.getState = GetState;
         dragBoard.SetCharacter(GlobalManager.Instance.GetCharacterKind);
 
-        backBoardManager.getState = new GetGameState(GetState);
-        backBoardManager.setMissionCharater = new SetMissionCharacter(missionBoard.SetCharacter);
+        backBoardManager.getState = GetState;
+        backBoardManager.setMissionCharater = missionBoard.SetCharacter;
 
         speachMng.AllSpeachClose();
         spotMng.EnableSpot(false);
@@ -480,7 +480,7 @@ public class TutorialManager : MonoBehaviour
     {
         // This relies on the enum values being consecutive. Advancing past END gives an undefined
         // step that the switch ignores.
-        currStep = (TUTORIAL_STEP)(++currStep);
+        currStep++;
         TutorialStep(currStep);
     }
 
@@ -528,7 +528,7 @@ public class TutorialManager : MonoBehaviour
         _width = width;
         _height = height;
 
-        currStep = (TUTORIAL_STEP)(++currStep);
+        currStep++;
         TutorialStep(currStep);
     }
 
@@ -555,15 +555,12 @@ public class TutorialManager : MonoBehaviour
 
         yield return StartCoroutine(InspectionCellEffect(width, height));
 
-        TUTORIAL_STEP nextStep;
-
         // This loop runs at most once. It advances a single step and exits, leaving the queue for
         // STEP_22 to dequeue.
         while (coreMng.GetQueueCount() != 0)
         {
-            currStep = (TUTORIAL_STEP)(++currStep);
-            nextStep = currStep;
-            TutorialStep(nextStep);
+            currStep++;
+            TutorialStep(currStep);
 
             yield break;
         }
@@ -572,7 +569,7 @@ public class TutorialManager : MonoBehaviour
 
         if (backBoardManager.GameClear())
         {
-            currStep = (TUTORIAL_STEP)(++currStep);
+            currStep++;
             TutorialStep(currStep);
         }
 
@@ -605,20 +602,19 @@ public class TutorialManager : MonoBehaviour
     protected IEnumerator GainCellEffect(DIRECTION_TYPE type, GenerateBackBoard[] board, GenerateBackBoard[] tagetBoard)
     {
         SoundManager.Instance.PlayEffectSound(EFFECT_SOUND_TYPE.SUMMON);
-        // This local hides the field of the same name. It counts only the ENEMY cells in this
-        // capture.
-        int currBoardCount = 0;
+        // Counts only the ENEMY cells in this capture.
+        int enemyCount = 0;
 
         // 변하는 적 숫자 카운팅
         foreach (GenerateBackBoard baord in board)
         {
             if (baord.CurrType == PROPERTY_TYPE.ENEMY)
             {
-                currBoardCount++;
+                enemyCount++;
             }
         }
 
-        currChangeCharacter += currBoardCount;
+        currChangeCharacter += enemyCount;
 
         // 변하는 마크
         foreach (GenerateBackBoard target in tagetBoard)
@@ -648,11 +644,11 @@ public class TutorialManager : MonoBehaviour
                 break;
         }
 
-        GameObject obj = Instantiate(Resources.Load(effectStr)) as GameObject;
-        obj.transform.parent = effectPanel.transform;
-        obj.transform.localScale = Vector3.one * 0.8f * backBoardManager.BoardSize;
+        GameObject effectObj = Instantiate(Resources.Load(effectStr)) as GameObject;
+        effectObj.transform.parent = effectPanel.transform;
+        effectObj.transform.localScale = Vector3.one * 0.8f * backBoardManager.BoardSize;
         // tagetBoard needs at least two entries, since the effect is placed on the second one.
-        obj.transform.localPosition = tagetBoard[1].transform.localPosition;
+        effectObj.transform.localPosition = tagetBoard[1].transform.localPosition;
 
         yield return new WaitForSeconds(0.3f);
 
@@ -694,7 +690,7 @@ public class TutorialManager : MonoBehaviour
             }
         }
 
-        Destroy(obj);
+        Destroy(effectObj);
         // The capture lists are cleared so the next direction starts empty.
         coreMng.ClearTargetList();
         coreMng.ClearTargetCheckList();
