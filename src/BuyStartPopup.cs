@@ -60,7 +60,7 @@ public class BuyStartPopup : PopupBase
     /// One cooldown end per ITEM_KIND, indexed by (int)kind. The three slots match item kinds 0 to
     /// 2, which ItemToggle also walks, and are persisted as "ADTIMER_0" to "ADTIMER_2".
     /// </summary>
-    private System.DateTime[] adTimer = new System.DateTime[3];
+    private System.DateTime[] adTimer = new System.DateTime[(int)ITEM_KIND.MAX];
     
     private UIButton adButton;
     private int stage = 0;
@@ -194,7 +194,7 @@ public class BuyStartPopup : PopupBase
         int adIndex = 0;
 
         //10퍼확률로 보상
-        if (Singleton<GlobalManager>.Instance.SelectDifficult < 2)
+        if (Singleton<GlobalManager>.Instance.SelectDifficult < ConstCollect.AD_RATIO_CHANGE_STAGE)
         {
             adIndex = 100;
         }
@@ -209,8 +209,8 @@ public class BuyStartPopup : PopupBase
         }
         else
         { 
-            if (Singleton<GlobalManager>.Instance.SelectDifficult > 1
-                && Singleton<GlobalManager>.Instance.SelectDifficult < 15)
+            if (Singleton<GlobalManager>.Instance.SelectDifficult > ConstCollect.AD_BLOCK_DIFFICULT
+                && Singleton<GlobalManager>.Instance.SelectDifficult < ConstCollect.AD_BLOCK_ALL)
             {
                 if (random < adIndex)
                 {
@@ -494,9 +494,7 @@ public class BuyStartPopup : PopupBase
             return;
 
         // Bottom toggle names must match TOGGLE_KIND member names.
-        TOGGLE_KIND currToggle = CommonUtil.EnumParse<TOGGLE_KIND>(toggle.name);
-
-        switch (currToggle)
+        switch (CommonUtil.EnumParse<TOGGLE_KIND>(toggle.name))
         {
             case TOGGLE_KIND.CHARACTER_KIND :
                 CharacterToggle();
@@ -520,7 +518,7 @@ public class BuyStartPopup : PopupBase
         }
 
         // Refreshes counts for item kinds 0 to 2, the same range the ad timers cover.
-        for (int i =0; i <3;i++)
+        for (int i =0; i <(int)ITEM_KIND.MAX;i++)
         {
             SetItemCountLabel((ITEM_KIND)i);
         }
@@ -557,8 +555,7 @@ public class BuyStartPopup : PopupBase
             tempObject.transform.localPosition = Vector3.zero;
             tempObject.transform.localScale = Vector3.one;
 
-            CharacterGenerate tempCharacter = tempObject.GetComponent<CharacterGenerate>();
-            tempCharacter.SetCharacter(pair.Key);
+            tempObject.GetComponent<CharacterGenerate>().SetCharacter(pair.Key);
         }
 
         // Laid out once, after every card has been added.

@@ -355,7 +355,7 @@ public delegate void AfterResultEffect();
 public delegate void BunttonEvent();
 public delegate void ButtonDelegate();
 public delegate void BuyDelegate(int characterId, GameObject go);
-public delegate void DailyDegate(int int1, int int2, int int3);
+public delegate void DailyDegate(int id, int count, int day);
 /// <summary>
 /// GetGameState and GetState share a signature but are separate types. One cannot be assigned to
 /// the other without wrapping.

@@ -44,7 +44,7 @@ public class LoginControll : MonoBehaviour
     public UISprite newDailyReward;
 
     public UISprite pgsIcon;
-    private int temp;
+    private int unlockCharacterId;
     private void Start()
     {
         Screen.sleepTimeout = SleepTimeout.NeverSleep;
@@ -418,7 +418,7 @@ public class LoginControll : MonoBehaviour
             case RemoteConfig.EVENT_ITEM_TYPE.EVENT_ITEM_TYPE_RETURN:
                 // This has the same 0 to 2 rule as the daily reward path: the cast to ITEM_KIND
                 // depends on the first three item types matching the first three item kinds.
-                if ((int)item_type > -1 && (int)item_type < 3)
+                if ((int)item_type > (int)ITEM_KIND.NONE && (int)item_type < (int)ITEM_KIND.MAX)
                 {
                     Singleton<GlobalManager>.Instance.AddItemCount((ITEM_KIND)item_type, count);
                     rewardManager.EnableEffect((EVENT_ITEM_TYPE)item_type, count);
@@ -580,7 +580,6 @@ public class LoginControll : MonoBehaviour
     public void GetDailyReward(int id, int count, int day)
     {
         EVENT_ITEM_TYPE item_type = (EVENT_ITEM_TYPE)id;
-        int v = count;
         switch (item_type)
         {
             case EVENT_ITEM_TYPE.EVENT_ITEM_TYPE_HINT:
@@ -589,10 +588,10 @@ public class LoginControll : MonoBehaviour
                 // Every case that reaches here is already HINT, TIMER or RETURN, so this range
                 // check decides nothing more than the case labels do; it relies on those three
                 // enum values being 0 to 2 so that the cast to ITEM_KIND is valid.
-                if ((int)item_type > -1 && (int)item_type < 3)
+                if ((int)item_type > (int)ITEM_KIND.NONE && (int)item_type < (int)ITEM_KIND.MAX)
                 {
-                    Singleton<GlobalManager>.Instance.AddItemCount((ITEM_KIND)item_type, v);
-                    rewardManager.EnableEffect(item_type, v);
+                    Singleton<GlobalManager>.Instance.AddItemCount((ITEM_KIND)item_type, count);
+                    rewardManager.EnableEffect(item_type, count);
                 }
                 else
                 {
@@ -600,19 +599,19 @@ public class LoginControll : MonoBehaviour
                 }
                 break;
             case EVENT_ITEM_TYPE.EVENT_ITEM_TYPE_GOLD:
-                Singleton<GlobalManager>.Instance.UserGold += v;
-                rewardManager.EnableEffect(item_type, v);
+                Singleton<GlobalManager>.Instance.UserGold += count;
+                rewardManager.EnableEffect(item_type, count);
                 break;
             case EVENT_ITEM_TYPE.EVENT_ITEM_TYPE_CHARACTER:
                 // For character rewards, count holds the character id, not a quantity; an unknown
                 // id grants nothing, but the day is still saved as received.
-                if (Singleton<JsonDataManager>.Instance.characterDic.ContainsKey(v))
+                if (Singleton<JsonDataManager>.Instance.characterDic.ContainsKey(count))
                 {
-                    Singleton<GlobalManager>.Instance.BuyCharacter(v);
-                    // temp carries the id to showCharUnlock, which runs later as the effect
+                    Singleton<GlobalManager>.Instance.BuyCharacter(count);
+                    // unlockCharacterId carries the id to showCharUnlock, which runs later as the effect
                     // callback; it is reset to 0 after use.
-                    temp = v;
-                    rewardManager.EnableEffect(EVENT_ITEM_TYPE.EVENT_ITEM_TYPE_CHARACTER, v, showCharUnlock);
+                    unlockCharacterId = count;
+                    rewardManager.EnableEffect(EVENT_ITEM_TYPE.EVENT_ITEM_TYPE_CHARACTER, count, showCharUnlock);
                 }
                 break;
         }
@@ -630,8 +629,8 @@ public class LoginControll : MonoBehaviour
     public void showCharUnlock()
     {
         UnlockStorePopup.instance.SetDelegate(null, Singleton<GlobalManager>.Instance.SelectCharacter, null);
-        UnlockStorePopup.instance.ShowPopup(POPUP_BUTTON_TYPE.TWOBUTTON, UNLOCK_TYPE.EVENT, temp);
-        temp = 0;
+        UnlockStorePopup.instance.ShowPopup(POPUP_BUTTON_TYPE.TWOBUTTON, UNLOCK_TYPE.EVENT, unlockCharacterId);
+        unlockCharacterId = 0;
     }
 
     public void CheckNewReward()

@@ -49,11 +49,9 @@ public class LoginRewardPopup : PopupBase
     {        
         rewardCount = Singleton<GlobalManager>.Instance.SaveCloudData.rewardCount;
                 
-        string _loginTime = Singleton<GlobalManager>.Instance.SaveCloudData.rewardEndTime;
-
         // Dates are written in the sortable "s" form, which DateTime.Parse reads in any culture.
         // It throws if the stored string is empty or in a form the current culture can't parse.
-        DateTime endTime = DateTime.Parse(_loginTime);
+        DateTime endTime = DateTime.Parse(Singleton<GlobalManager>.Instance.SaveCloudData.rewardEndTime);
         DateTime currenTime = DateTime.Now;
                         
         if(endTime < currenTime)
@@ -70,15 +68,12 @@ public class LoginRewardPopup : PopupBase
             }            
         }
 
-        string _latestLoginTime = Singleton<GlobalManager>.Instance.SaveCloudData.rewardLastestTime;
-
-        DateTime latestLoginTime = DateTime.Parse(_latestLoginTime);
-        TimeSpan timeSpan = currenTime - latestLoginTime;
+        DateTime latestLoginTime = DateTime.Parse(Singleton<GlobalManager>.Instance.SaveCloudData.rewardLastestTime);
         // This counts calendar days, not elapsed time. Going from 23:50 to 00:10 the next day
         // gives 1, even though only 20 minutes passed.
-        int temp = (currenTime.Date - latestLoginTime.Date).Days;
+        int diffDay = (currenTime.Date - latestLoginTime.Date).Days;
          
-        if(temp >= 1)
+        if(diffDay >= 1)
         {
             // The limit Count - 1 keeps rewardCount + 1 a valid index of the reward list. On its
             // last day, later days do not advance the index.
@@ -194,32 +189,24 @@ public class LoginRewardPopup : PopupBase
     public void SetDailyItem()
     {
         infos.rewardList.Clear();
-        RewardInfo rewardInfo_1 = new RewardInfo { id = 3, count = 300, state = LOGIN_REWARD.ENABLE };
-        infos.rewardList.Add(rewardInfo_1);
+        infos.rewardList.Add(new RewardInfo { id = 3, count = 300, state = LOGIN_REWARD.ENABLE });
 
-        RewardInfo rewardInfo_2 = new RewardInfo { id = 0, count = 1, state = LOGIN_REWARD.READY };
-        infos.rewardList.Add(rewardInfo_2);
+        infos.rewardList.Add(new RewardInfo { id = 0, count = 1, state = LOGIN_REWARD.READY });
 
-        RewardInfo rewardInfo_3 = new RewardInfo { id = 3, count = 500, state = LOGIN_REWARD.READY };
-        infos.rewardList.Add(rewardInfo_3);
+        infos.rewardList.Add(new RewardInfo { id = 3, count = 500, state = LOGIN_REWARD.READY });
 
-        RewardInfo rewardInfo_4 = new RewardInfo { id = 0, count = 3, state = LOGIN_REWARD.READY };
-        infos.rewardList.Add(rewardInfo_4);
+        infos.rewardList.Add(new RewardInfo { id = 0, count = 3, state = LOGIN_REWARD.READY });
 
-        RewardInfo rewardInfo_5 = new RewardInfo { id = 3, count = 1000, state = LOGIN_REWARD.READY };
-        infos.rewardList.Add(rewardInfo_5);
+        infos.rewardList.Add(new RewardInfo { id = 3, count = 1000, state = LOGIN_REWARD.READY });
 
-        RewardInfo rewardInfo_6 = new RewardInfo { id = 0, count = 5, state = LOGIN_REWARD.READY };
-        infos.rewardList.Add(rewardInfo_6);
+        infos.rewardList.Add(new RewardInfo { id = 0, count = 5, state = LOGIN_REWARD.READY });
 
-        RewardInfo rewardInfo_7 = new RewardInfo { id = 4, count = 1291, state = LOGIN_REWARD.READY };
-        infos.rewardList.Add(rewardInfo_7);
+        infos.rewardList.Add(new RewardInfo { id = 4, count = 1291, state = LOGIN_REWARD.READY });
     }
 
     public void SetDailyItem(int kind, int value, LOGIN_REWARD rewardState)
     {
-        RewardInfo infoTemp = new RewardInfo { id = kind, count = value, state = rewardState };
-        infos.rewardList.Add(infoTemp);
+        infos.rewardList.Add(new RewardInfo { id = kind, count = value, state = rewardState });
     }
 
     /// <summary>
@@ -235,8 +222,7 @@ public class LoginRewardPopup : PopupBase
 
     public void LoadReceiveData()
     {
-        string _rewardData = Singleton<GlobalManager>.Instance.SaveCloudData.rewardData;
-        if (!_rewardData.Equals(string.Empty))
+        if (!Singleton<GlobalManager>.Instance.SaveCloudData.rewardData.Equals(string.Empty))
         {
             infos = JsonUtility.FromJson<RewardInfos>(Singleton<GlobalManager>.Instance.SaveCloudData.rewardData);
         }
@@ -294,17 +280,17 @@ public class LoginRewardPopup : PopupBase
     /// </summary>
     public bool CheckNewReward()
     {
-        int _tempCount = 0;
+        int enabledCount = 0;
 
         for (int i = 0; i < infos.rewardList.Count; i++)
         {
             if (infos.rewardList[i].state == LOGIN_REWARD.ENABLE)
             {
-                _tempCount += 1;
+                enabledCount += 1;
             }
         }
 
-        if( _tempCount > 0)
+        if( enabledCount > 0)
         {
             return true;
         }
@@ -317,9 +303,7 @@ public class LoginRewardPopup : PopupBase
     /// </summary>
     public bool CheckGetReward()
     {
-        string _loginTime = Singleton<GlobalManager>.Instance.SaveCloudData.rewardEndTime;
-
-        DateTime endTime = DateTime.Parse(_loginTime);
+        DateTime endTime = DateTime.Parse(Singleton<GlobalManager>.Instance.SaveCloudData.rewardEndTime);
         DateTime currenTime = DateTime.Now;
 
         if (endTime.AddDays(5) < currenTime)
