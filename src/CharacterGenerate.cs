@@ -34,17 +34,17 @@ public class CharacterGenerate : MonoBehaviour
 		kind = _kind;
 		// Every field read below must hold an exact enum member name, or EnumParse throws and the
 		// parts after it keep their old look.
-		var list = Singleton<JsonDataManager>.Instance.characterDic[kind];
+		var info = Singleton<JsonDataManager>.Instance.characterDic[kind];
 		
 		// The leg and eye sprites are never set here, so they keep whatever the prefab gives them.
-		SetBody(CommonUtil.EnumParse<BODY_TYPE>(list.character_body));
-		SetWing(CommonUtil.EnumParse<WING_TYPE>(list.character_wing));
-		SetBag1(CommonUtil.EnumParse<SIDE_TYPE>(list.character_bag1));
-		SetBag2(CommonUtil.EnumParse<BACK_TYPE>(list.character_bag2));
-		SetGlass(CommonUtil.EnumParse<GLASS_TYPE>(list.character_glass));
-		SetHat(CommonUtil.EnumParse<HAT_TYPE>(list.character_hat));
-		SetMask(CommonUtil.EnumParse<MASK_TYPE>(list.character_mask));
-		SetShoes(CommonUtil.EnumParse<SHOES_TYPE>(list.character_shoose));
+		SetBody(CommonUtil.EnumParse<BODY_TYPE>(info.character_body));
+		SetWing(CommonUtil.EnumParse<WING_TYPE>(info.character_wing));
+		SetBag1(CommonUtil.EnumParse<SIDE_TYPE>(info.character_bag1));
+		SetBag2(CommonUtil.EnumParse<BACK_TYPE>(info.character_bag2));
+		SetGlass(CommonUtil.EnumParse<GLASS_TYPE>(info.character_glass));
+		SetHat(CommonUtil.EnumParse<HAT_TYPE>(info.character_hat));
+		SetMask(CommonUtil.EnumParse<MASK_TYPE>(info.character_mask));
+		SetShoes(CommonUtil.EnumParse<SHOES_TYPE>(info.character_shoose));
 	}
 
 	//------------------------------------------------------------------

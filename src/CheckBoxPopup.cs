@@ -143,10 +143,8 @@ public class CheckBoxPopup : PopupBase
 
     public void OnChangeValue()
     {
-        UIToggle checkbox = UIToggle.current;
-
         // Stored as bool.ToString(), which gives "True" or "False".
-        PlayerPrefs.SetString(toggleKey, checkbox.value.ToString());
+        PlayerPrefs.SetString(toggleKey, UIToggle.current.value.ToString());
     }
         
 }

@@ -11,8 +11,7 @@ public static class CommonUtil
 	//------------------------------------------------------------------
 	public static T EnumParse<T> (string str)
 	{
-		var t = (T)Enum.Parse(typeof(T), str);
-		return t;
+		return (T)Enum.Parse(typeof(T), str);
 	}
 
 	//------------------------------------------------------------------
@@ -53,8 +52,7 @@ public static class CommonUtil
 	public static string DateTimeToString(DateTime time)
 	{
 		// Fields are not zero padded, so 5 March 2024 09:07:03 becomes "2024^3^5^9^7^3".
-		var str = string.Format("{0}^{1}^{2}^{3}^{4}^{5}", time.Year, time.Month, time.Day, time.Hour, time.Minute, time.Second);
-		return str;
+		return string.Format("{0}^{1}^{2}^{3}^{4}^{5}", time.Year, time.Month, time.Day, time.Hour, time.Minute, time.Second);
 	}
 
 	public static DateTime StringToDateTime(string str)
@@ -67,9 +65,7 @@ public static class CommonUtil
 		{
 			return System.DateTime.Now;
 		}
-		var time = new System.DateTime(int.Parse(arr[0]), int.Parse(arr[1])
+		return new System.DateTime(int.Parse(arr[0]), int.Parse(arr[1])
 		                               ,int.Parse(arr[2]),int.Parse(arr[3]),int.Parse(arr[4]),int.Parse(arr[5]));
-
-		return time;
 	}
 }

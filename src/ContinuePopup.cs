@@ -48,8 +48,7 @@ public class ContinuePopup : PopupBase
 
         if (continueGoldLabel != null)
         {
-            string _str = Localization.Get("UI_INFINITY_CONTINUE_GOLD");
-            continueGoldLabel.text = string.Format(_str, Singleton<GlobalManager>.Instance.infinityContinueGold);
+            continueGoldLabel.text = string.Format(Localization.Get("UI_INFINITY_CONTINUE_GOLD"), Singleton<GlobalManager>.Instance.infinityContinueGold);
         }            
     }
    

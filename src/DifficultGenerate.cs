@@ -50,14 +50,14 @@ public class DifficultGenerate : MonoBehaviour
         }
 
         int clearRound = 0;
-        if (info.difficult_level == 0)
+        if (info.difficult_level == (int)DIFFICULT_LEVEL.EASY)
         {
             // levelState packs progress by digit. The ones digit is the easy round and the rest is
             // the normal round, so 37 gives easy 7 and normal 3. Other difficult_level values keep
             // 0.
             clearRound = (GlobalManager.Instance.SaveCloudData.levelState % 10);
         }
-        else if (info.difficult_level == 1)
+        else if (info.difficult_level == (int)DIFFICULT_LEVEL.NORMAL)
         {
             clearRound = (GlobalManager.Instance.SaveCloudData.levelState / 10);
         }

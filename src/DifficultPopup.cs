@@ -50,9 +50,9 @@ public class DifficultPopup : PopupBase
         CreateDifficult(popupDelegate);
 
         // Used as an index, so it must stay within levelButtons.
-        int libertyState = (int)GlobalManager.Instance.LastSelectLevel;
+        int lastLevelIndex = (int)GlobalManager.Instance.LastSelectLevel;
 
-        levelButtons[libertyState].Set(true, true);
+        levelButtons[lastLevelIndex].Set(true, true);
 
         SetInfinity(isInfinity);
 
@@ -66,8 +66,7 @@ public class DifficultPopup : PopupBase
 
         // Runs before SetLevel reads levelState from the save data.
         GlobalManager.Instance.CheckLevelState();
-        var diffDic = JsonDataManager.Instance.difficultDic;
-        foreach (var diff in diffDic)
+        foreach (var diff in JsonDataManager.Instance.difficultDic)
         {
             var levelObj = Instantiate(Resources.Load("Level/LevelGen") as GameObject);
             // New items sit outside the grid until SetInfinity moves the shown ones in.

@@ -131,8 +131,7 @@ public class GenerateSelect : MonoBehaviour
     {
         priceSprite.spriteName = string.Empty; 
 
-        string str = isEquipped ? Localization.Get("UI_BuyStart_Equipped") : Localization.Get("UI_BuyStart_Ownership");
-        priceLabel.text = str;
+        priceLabel.text = isEquipped ? Localization.Get("UI_BuyStart_Equipped") : Localization.Get("UI_BuyStart_Ownership");
         priceLabel.width = 135;
         priceLabel.pivot = UIWidget.Pivot.Center;
 

@@ -198,8 +198,7 @@ public class GenerateStore : MonoBehaviour
         {
             case PRICE_KIND.CASH:
 
-                ShopDataInfo shopInfo = Singleton<JsonDataManager>.Instance.storeDic[currBuyID];
-                Singleton<IAPMng>.Instance.BuyConsumable(shopInfo.item_product_id);
+                Singleton<IAPMng>.Instance.BuyConsumable(Singleton<JsonDataManager>.Instance.storeDic[currBuyID].item_product_id);
                 break;
             case PRICE_KIND.GOLD:
                 if (Singleton<GlobalManager>.Instance.UserGold < price)
@@ -252,8 +251,7 @@ public class GenerateStore : MonoBehaviour
     {
         priceSprite.spriteName = string.Empty;
 
-        string str = isEquipped? Localization.Get("UI_BuyStart_Equipped") : Localization.Get("UI_BuyStart_Ownership");
-        priceLabel.text = str;
+        priceLabel.text = isEquipped? Localization.Get("UI_BuyStart_Equipped") : Localization.Get("UI_BuyStart_Ownership");
         priceLabel.width = 135;
         priceLabel.pivot = UIWidget.Pivot.Center;
 

@@ -14,9 +14,9 @@ public class GoogleButtonsPopup : PopupBase {
         transform.localPosition = Vector3.zero;
 
         EventDelegate.Add(bgButton.onClick, EscFuncion);
-        UILabel text = signInButton.GetComponentInChildren<UILabel>();
-        text.text = "Connect";
-        text.transform.localPosition = new Vector3(25f, 0f, 0f);
+        UILabel label = signInButton.GetComponentInChildren<UILabel>();
+        label.text = "Connect";
+        label.transform.localPosition = new Vector3(25f, 0f, 0f);
         pgsIcon.enabled = true;
     }
 

@@ -55,8 +55,8 @@ public class GuideChat : MonoBehaviour
         }
         
         // 말풍선에 나올 숫자 선정
-        int num = numbers[Random.Range(0, numbers.Count)];
-        enableNum.Add(num);
+        int chatNum = numbers[Random.Range(0, numbers.Count)];
+        enableNum.Add(chatNum);
 
         // With more than three recent numbers, the oldest goes back into the pool, so a line
         // cannot repeat within three picks.
@@ -67,10 +67,9 @@ public class GuideChat : MonoBehaviour
             enableNum.Remove(remove);
         }
         //중복되지 않게 리스트에서 해당 숫자 제거
-        numbers.Remove(num);
+        numbers.Remove(chatNum);
 
-        string chat = Localization.Get(string.Format("Normal_Guide_Chat_{0}", num));
-        SetLabel(chat);
+        SetLabel(Localization.Get(string.Format("Normal_Guide_Chat_{0}", chatNum)));
     }
 
     public void SetGuideChat(int num)
@@ -85,22 +84,20 @@ public class GuideChat : MonoBehaviour
             return;
         }
         
-        string chat = Localization.Get(string.Format("Normal_Guide_Chat_{0}", num));
-        SetLabel(chat);
+        SetLabel(Localization.Get(string.Format("Normal_Guide_Chat_{0}", num)));
     }
 
     public void SetSpecialGuideChat(SPECIAL_GUIDECHAT num)
     {
-        // While special 5 is shown, only specials numbered 5 or lower can replace it.
-        if (nowSpecial == 5 && (int) num > 5)
+        // While OVER_MATCH is shown, only specials numbered OVER_MATCH or lower can replace it.
+        if (nowSpecial == (int)SPECIAL_GUIDECHAT.OVER_MATCH && num > SPECIAL_GUIDECHAT.OVER_MATCH)
         {
             return;
         }
 
         nowSpecial = (int) num;
         
-        string chat = Localization.Get(string.Format("Special_Guide_Chat_{0}", nowSpecial));
-        SetLabel(chat);
+        SetLabel(Localization.Get(string.Format("Special_Guide_Chat_{0}", nowSpecial)));
     }
 
     public void SetLabel(string str)

@@ -25,7 +25,7 @@ public class HelpPopup : PopupBase
 		base.Awake();
 
 		Instance = this;
-		cancelEventListener.onClick = CloseOptionPopup;
+		cancelEventListener.onClick = CloseHelpPopup;
 
 		for (int i=0; i<toggle.Length; i++)
 		{
@@ -59,7 +59,7 @@ public class HelpPopup : PopupBase
 		base.PlayTween(isFoward, isReset);
 	}
 
-	private void CloseOptionPopup(GameObject go)
+	private void CloseHelpPopup(GameObject go)
 	{
 		PlayTween(false);
 	}

@@ -8,7 +8,7 @@ using UnityEngine.Purchasing;
 public class IAPMng : Singleton<IAPMng>
 {
     // The ad-removal entry that NoAdPurchasePopup sells.
-    const int NO_AD_ITEM_ID = 6;
+    public const int NO_AD_ITEM_ID = 6;
 
     public BuyDelegate buyDelegate;
 

@@ -156,9 +156,8 @@ public class ItemGuidePopup : PopupBase
 
 	public void OnChangeValue()
 	{
-		UIToggle current = UIToggle.current;
 		// bool.ToString gives "True"/"False", matching the check in ShowPopup.
-		PlayerPrefs.SetString(toggleKey, current.value.ToString());
+		PlayerPrefs.SetString(toggleKey, UIToggle.current.value.ToString());
 	}
 
 	protected override void ClosePopup()

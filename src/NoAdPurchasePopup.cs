@@ -41,7 +41,7 @@ public class NoAdPurchasePopup : PopupBase
     {
         // Fixed shop entry with item_id 6. A missing entry throws KeyNotFoundException, and info
         // must be set here before NoAdPurchase can run.
-        info = Singleton<JsonDataManager>.Instance.storeDic[6];
+        info = Singleton<JsonDataManager>.Instance.storeDic[IAPMng.NO_AD_ITEM_ID];
         itemPrice.text = "$ " + info.item_price;
 
         base.ShowPopup();

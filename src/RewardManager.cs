@@ -257,8 +257,7 @@ public class RewardManager : MonoBehaviour
 		// Moves objItem onto trans in world space to read the matching local position; objItem
 		// stays there until its next tween.
 		objItem.transform.position = trans.position;
-		Vector3 tempPos = objItem.transform.localPosition;
-		dicItemPosition.Add(kind.ToString(), tempPos);
+		dicItemPosition.Add(kind.ToString(), objItem.transform.localPosition);
 	}
 
 	public void MoveItem()

@@ -127,7 +127,7 @@ public class StageManager : MonoBehaviour
 
             ChapterGenerate component = newObj.GetComponent<ChapterGenerate>();
             // Each chapter spans 20 stages: the third chapter (_iter 2) covers stages 41 to 60.
-            component.SetStageGenerate((_iter * 20) + 1, (_iter + 1) * 20, _iter + 1, new ShowPopup(this.ShowPopup));
+            component.SetStageGenerate((_iter * 20) + 1, (_iter + 1) * 20, _iter + 1, this.ShowPopup);
             chaptergen[_iter] = component;
         }
 
@@ -163,14 +163,13 @@ public class StageManager : MonoBehaviour
 
     private void SelectLastChapter(int chapterNum)
     {
-        float width = grid.cellWidth * (chaptergen.Length-1);
-        var fuck = chaptergen[chapterNum].transform.localPosition;
+        var pagePosition = chaptergen[chapterNum].transform.localPosition;
 
         // The clip offset moves by the page position and the scroll view moves the opposite way,
         // so the page opens on that chapter with no scroll animation. A page at x 1440 gives
         // clipOffset.x 1440 and view x -1440.
-        scrollView.panel.clipOffset = fuck;
-        scrollView.transform.localPosition = new Vector3(-fuck.x, fuck.y, fuck.z);
+        scrollView.panel.clipOffset = pagePosition;
+        scrollView.transform.localPosition = new Vector3(-pagePosition.x, pagePosition.y, pagePosition.z);
         // Called directly so the background and marker update for the page jumped to.
         OnCenterItem(chaptergen[chapterNum].gameObject);
     }

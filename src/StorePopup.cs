@@ -105,23 +105,23 @@ public class StorePopup : PopupBase
         if (!toggle.value)
             return;
         // Each toggle's GameObject name must match a TOGGLE_KIND member name.
-        TOGGLE_KIND curtKind = CommonUtil.EnumParse<TOGGLE_KIND>(toggle.name);
+        TOGGLE_KIND selectedKind = CommonUtil.EnumParse<TOGGLE_KIND>(toggle.name);
 
-        if (currKind == curtKind)
+        if (currKind == selectedKind)
             return;
         
         DestroyGridChild();
 
-        currKind = curtKind;
+        currKind = selectedKind;
 
-        switch(curtKind)
+        switch(selectedKind)
         {
             case TOGGLE_KIND.CHARACTER_KIND:
                 CreateCharacterShopList();
                 break;
             case TOGGLE_KIND.ITEM_KIND:
             case TOGGLE_KIND.PACKAGE_KIND:
-                CreateShopList(curtKind);
+                CreateShopList(selectedKind);
                 break;
         }
 

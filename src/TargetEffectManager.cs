@@ -56,9 +56,8 @@ public class TargetEffectManager : Singleton<TargetEffectManager>
         // Reuses targetLocalTrans to turn a world position into its parent's local space, which
         // overwrites the end anchor.
         targetLocalTrans.position = start.position;
-        Vector3 px = targetLocalTrans.localPosition;
 
-        targetEffects[index].movePosition(px);
+        targetEffects[index].movePosition(targetLocalTrans.localPosition);
         index++;
         // Wraps the cursor so it stays within 0..29.
         if(index >= targetPoolSize)

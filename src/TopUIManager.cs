@@ -138,18 +138,18 @@ public class TopUIManager : MonoBehaviour
         }
 
         // Position within the block, 0..4; round 7 gives 1.
-        int curr = (currRound - 1)%5;
+        int slotIndex = (currRound - 1)%5;
 
 
         // Marks every slot up to the current one as cleared; the next line then overrides the
         // current slot.
-        for ( int i= 0; i<curr + 1; i++)
+        for ( int i= 0; i<slotIndex + 1; i++)
         {
             nextItemSprites[i].spriteName = itemClear;
         }
 
-        nextItemSprites[curr].spriteName = itemCurrent;
-        for (int i = curr + 1; i < 5; i++)
+        nextItemSprites[slotIndex].spriteName = itemCurrent;
+        for (int i = slotIndex + 1; i < 5; i++)
         {
             nextItemSprites[i].spriteName = string.Empty;
         }

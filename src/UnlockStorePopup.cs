@@ -157,10 +157,10 @@ public class UnlockStorePopup : PopupBase
         // The mark tweens restart from the beginning on every showing.
         if (tweens != null)
         {
-            foreach(UITweener Ta in tweens)
+            foreach(UITweener tween in tweens)
             {
-                Ta.ResetToBeginning();
-                Ta.PlayForward();
+                tween.ResetToBeginning();
+                tween.PlayForward();
             }
         }
 
