@@ -41,19 +41,19 @@ public static class Host
         EngineLoop.RunSeconds(1f);
     }
 
-    public static string Command(string[] w)
+    public static string Command(string[] words)
     {
-        switch (w[0])
+        switch (words[0])
         {
-            case "tap": Tap(string.Join(" ", w.Skip(1))); break;
-            case "drop": Drop(int.Parse(w[1]), int.Parse(w[2])); break;
-            case "set": Set(w[1], float.Parse(w[2], CultureInfo.InvariantCulture)); break;
-            case "center": Center(w[1]); break;
+            case "tap": Tap(string.Join(" ", words.Skip(1))); break;
+            case "drop": Drop(int.Parse(words[1]), int.Parse(words[2])); break;
+            case "set": Set(words[1], float.Parse(words[2], CultureInfo.InvariantCulture)); break;
+            case "center": Center(words[1]); break;
             case "back": EngineLoop.PressKey(KeyCode.Escape); break;
-            case "wait": EngineLoop.RunSeconds(float.Parse(w[1], CultureInfo.InvariantCulture)); return null;
+            case "wait": EngineLoop.RunSeconds(float.Parse(words[1], CultureInfo.InvariantCulture)); return null;
             case "pause": EngineLoop.SetPaused(true); break;
             case "resume": EngineLoop.SetPaused(false); break;
-            default: return "unknown command: " + w[0];
+            default: return "unknown command: " + words[0];
         }
         EngineLoop.RunSeconds(Settle);
         return null;

@@ -47,9 +47,9 @@ public static class InGameScene
                 SceneKit.Tween<TweenScale>(buttons[i].gameObject).style = UITweener.Style.PingPong;
                 g.itemCountLabel[i] = SceneKit.Add<UILabel>("count", buttons[i].transform);
             }
-            g.hintButton = buttons[0];
-            g.addTimeButton = buttons[1];
-            g.boardCountButton = buttons[2];
+            g.hintButton = buttons[(int)ITEM_KIND.HINT_ITEM];
+            g.addTimeButton = buttons[(int)ITEM_KIND.ADD_TIME];
+            g.boardCountButton = buttons[(int)ITEM_KIND.ADD_BOARD_COUNT];
         });
     }
 
@@ -83,13 +83,13 @@ public static class InGameScene
     /// the copy over the tile and the release, both to the copy.</summary>
     public static void Drop(int row, int col)
     {
-        DragBoard board = UnityEngine.Object.FindObjectsOfType<DragBoard>().FirstOrDefault(d => d.cloneOnDrag);
-        if (board == null) throw new InvalidOperationException("no board in this scene");
+        DragBoard dragBoard = UnityEngine.Object.FindObjectsOfType<DragBoard>().FirstOrDefault(d => d.cloneOnDrag);
+        if (dragBoard == null) throw new InvalidOperationException("no board in this scene");
         Transform tile = Host.Find("board_" + row + "_" + col).transform;
         Input.mousePosition = Camera.main.WorldToScreenPoint(tile.position);
-        board.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-        board.SendMessage("OnDrag", new Vector2(0f, 0f), SendMessageOptions.DontRequireReceiver);
-        GameObject dragged = UIDragDropItem.draggedObject != null ? UIDragDropItem.draggedObject : board.gameObject;
+        dragBoard.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+        dragBoard.SendMessage("OnDrag", new Vector2(0f, 0f), SendMessageOptions.DontRequireReceiver);
+        GameObject dragged = UIDragDropItem.draggedObject != null ? UIDragDropItem.draggedObject : dragBoard.gameObject;
         EngineLoop.RunSeconds(0.3f);
         if (dragged == null) return;
         Transform parent = dragged.transform.parent, carried = dragged.GetComponent<DragBoard>().tweenPosition.transform;

@@ -44,8 +44,8 @@ public static partial class SceneKit
                 break;
             case BuyStartPopup b:
                 Many<UILabel>(b, "stageLabel", 1);
-                Many<UIToggle>(b, "itemToggles", 3, i => ((ITEM_KIND)i).ToString());
-                Many<UILabel>(b, "itemCountLabel", 3);
+                Many<UIToggle>(b, "itemToggles", (int)ITEM_KIND.MAX, i => ((ITEM_KIND)i).ToString());
+                Many<UILabel>(b, "itemCountLabel", (int)ITEM_KIND.MAX);
                 Many<StarControll>(b, "stars", 3);
                 Many<UILabel>(b, "ADLabels", 3);
                 Many<UISprite>(b, "consumeSprite", 2);

@@ -8,9 +8,9 @@ public static class Program
 {
     public static int Main(string[] args)
     {
-        string data = args.Length > 0 ? args[0] : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".puzzle-game");
-        Directory.CreateDirectory(data);
-        Host.Start(data);
+        string saveFolder = args.Length > 0 ? args[0] : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".puzzle-game");
+        Directory.CreateDirectory(saveFolder);
+        Host.Start(saveFolder);
         Console.WriteLine("Commands: tap NAME, drop ROW COL, set NAME VALUE, center NAME, back, wait SECONDS, pause, resume, show, quit");
         string line;
         while (!EngineLoop.QuitRequested && (line = Console.ReadLine()) != null)

@@ -46,7 +46,7 @@ namespace UnityEngine
             running.RemoveAll(c => c.done);
         }
 
-        bool Ready => !done && !atEnd && Time.frameCount >= frame && Time.T >= until - 1e-6 && (inner == null || inner.done);
+        bool Ready => !done && !atEnd && Time.frameCount >= frame && Time.elapsed >= until - 1e-6 && (inner == null || inner.done);
 
         // Runs the coroutines that wait for the frame (endOfFrame false) or for its end (true).
         internal static void Run(bool endOfFrame)
@@ -76,7 +76,7 @@ namespace UnityEngine
                 if (!more) { stack.Pop(); continue; }
                 switch (top.Current)
                 {
-                    case WaitForSeconds w: until = Time.T + w.seconds; return;
+                    case WaitForSeconds w: until = Time.elapsed + w.seconds; return;
                     case WaitForEndOfFrame _: atEnd = true; frame = Time.frameCount + (EngineLoop.inEndOfFrame ? 1 : 0); return;
                     case Coroutine c: if (c.done) continue; inner = c; frame = 0; return;
                     case IEnumerator e: stack.Push(e); continue;

@@ -46,7 +46,7 @@ namespace UnityEngine
             assetDepth = holdDepth = 0;
             pendingScene = null; inEndOfFrame = false;
             QuitRequested = false; LastOpenedURL = null;
-            Time.T = Time.U = 0; Time.frameCount = 0; Time.timeScale = 1;
+            Time.elapsed = Time.unscaledElapsed = 0; Time.frameCount = 0; Time.timeScale = 1;
             Input.down.Clear(); Input.pending.Clear();
             SceneManager.active = new Scene("");
             Camera.fallback = null;
@@ -71,8 +71,8 @@ namespace UnityEngine
         {
             InstallContext();
             Time.frameCount++;
-            Time.T += Time.Step * Time.timeScale;
-            Time.U += Time.Step;
+            Time.elapsed += Time.Step * Time.timeScale;
+            Time.unscaledElapsed += Time.Step;
             Input.down.Clear();
             Input.down.UnionWith(Input.pending);
             Input.pending.Clear();
@@ -91,7 +91,7 @@ namespace UnityEngine
             Message("Update");
             foreach (var i in invokes.ToArray())
             {
-                if (i.at > Time.T + 1e-6 || !invokes.Remove(i)) continue;
+                if (i.at > Time.elapsed + 1e-6 || !invokes.Remove(i)) continue;
                 if (i.owner) Call(i.owner, i.method, null, false);
             }
             Coroutine.Run(false);
@@ -103,7 +103,7 @@ namespace UnityEngine
                 foreach (Action a in atEndOfFrame.ToArray()) a();
                 atEndOfFrame.Clear();
                 foreach (var d in doomed.ToArray())
-                    if (d.at <= Time.T + 1e-6 && doomed.Remove(d)) DestroyNow(d.obj);
+                    if (d.at <= Time.elapsed + 1e-6 && doomed.Remove(d)) DestroyNow(d.obj);
                 if (pendingScene != null) LoadPendingScene();
             }
             finally { inEndOfFrame = false; }
@@ -202,7 +202,7 @@ namespace UnityEngine
 
         internal static void QueueDestroy(Object obj, float t)
         {
-            if (!doomed.Exists(d => ReferenceEquals(d.obj, obj))) doomed.Add((obj, Time.T + t));
+            if (!doomed.Exists(d => ReferenceEquals(d.obj, obj))) doomed.Add((obj, Time.elapsed + t));
         }
 
         internal static void DestroyNow(Object obj)

@@ -9,12 +9,12 @@ namespace UnityEngine
     public static class Time
     {
         internal const double Step = 1.0 / 30;
-        internal static double T, U;
+        internal static double elapsed, unscaledElapsed;
         public static float timeScale { get; set; } = 1f;
         public static float deltaTime => (float)(Step * timeScale);
         public static float unscaledDeltaTime => (float)Step;
-        public static float time => (float)T;
-        public static float realtimeSinceStartup => (float)U;
+        public static float time => (float)elapsed;
+        public static float realtimeSinceStartup => (float)unscaledElapsed;
         public static int frameCount { get; internal set; }
     }
 

@@ -34,7 +34,7 @@ namespace UnityEngine
         public void StopCoroutine(string methodName) => Coroutine.Stop(c => c.owner == this && c.method == methodName);
         public void StopAllCoroutines() => Coroutine.Stop(c => c.owner == this);
 
-        public void Invoke(string methodName, float time) => EngineLoop.invokes.Add((this, methodName, Time.T + time));
+        public void Invoke(string methodName, float time) => EngineLoop.invokes.Add((this, methodName, Time.elapsed + time));
         public void CancelInvoke() => EngineLoop.invokes.RemoveAll(i => i.owner == this);
         public void CancelInvoke(string methodName) => EngineLoop.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
         public bool IsInvoking() => EngineLoop.invokes.Exists(i => i.owner == this);

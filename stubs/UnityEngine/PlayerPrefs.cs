@@ -22,7 +22,7 @@ namespace UnityEngine
             catch (JsonException e) { Debug.LogException(e); store = null; }
             store ??= new Store();
         }
-        static Store S
+        static Store Current
         {
             get { if (store == null) Reload(); return store; }
         }
@@ -30,7 +30,7 @@ namespace UnityEngine
         public static void Save()
         {
             Directory.CreateDirectory(Application.persistentDataPath);
-            File.WriteAllText(FilePath, JsonSerializer.Serialize(S));
+            File.WriteAllText(FilePath, JsonSerializer.Serialize(Current));
         }
         static void Set<T>(Dictionary<string, T> into, string key, T value)
         {
@@ -38,17 +38,17 @@ namespace UnityEngine
             into[key] = value;
             Save();
         }
-        public static void SetInt(string key, int value) => Set(S.ints, key, value);
-        public static void SetFloat(string key, float value) => Set(S.floats, key, value);
-        public static void SetString(string key, string value) => Set(S.strings, key, value ?? "");
-        public static int GetInt(string key, int defaultValue = 0) => S.ints.TryGetValue(key, out int v) ? v : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => S.floats.TryGetValue(key, out float v) ? v : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => S.strings.TryGetValue(key, out string v) ? v : defaultValue;
-        public static bool HasKey(string key) => S.ints.ContainsKey(key) || S.floats.ContainsKey(key) || S.strings.ContainsKey(key);
+        public static void SetInt(string key, int value) => Set(Current.ints, key, value);
+        public static void SetFloat(string key, float value) => Set(Current.floats, key, value);
+        public static void SetString(string key, string value) => Set(Current.strings, key, value ?? "");
+        public static int GetInt(string key, int defaultValue = 0) => Current.ints.TryGetValue(key, out int v) ? v : defaultValue;
+        public static float GetFloat(string key, float defaultValue = 0f) => Current.floats.TryGetValue(key, out float v) ? v : defaultValue;
+        public static string GetString(string key, string defaultValue = "") => Current.strings.TryGetValue(key, out string v) ? v : defaultValue;
+        public static bool HasKey(string key) => Current.ints.ContainsKey(key) || Current.floats.ContainsKey(key) || Current.strings.ContainsKey(key);
         public static void DeleteKey(string key) => DeleteKey(key, true);
         static void DeleteKey(string key, bool save)
         {
-            bool removed = S.ints.Remove(key) | S.floats.Remove(key) | S.strings.Remove(key);
+            bool removed = Current.ints.Remove(key) | Current.floats.Remove(key) | Current.strings.Remove(key);
             if (removed && save) Save();
         }
         public static void DeleteAll()

@@ -7,7 +7,7 @@ public class GlobalManagerTests : SceneTest
     public GlobalManagerTests()
     {
         EngineLoop.Reset();
-        Application.persistentDataPath = data;
+        Application.persistentDataPath = saveFolder;
         JsonDataManager.Instance.OnLoadJsonData();
         Global.LoadData();
     }
@@ -101,7 +101,7 @@ public class GlobalManagerTests : SceneTest
         Global.SaveData();
 
         EngineLoop.Reset();
-        Application.persistentDataPath = data;
+        Application.persistentDataPath = saveFolder;
         JsonDataManager.Instance.OnLoadJsonData();
         Global.LoadData();
         Assert.Equal(1234, Global.UserGold);

@@ -12,12 +12,12 @@ using Xunit;
 /// </summary>
 public abstract class SceneTest : IDisposable
 {
-    protected readonly string data = Directory.CreateTempSubdirectory("game-test").FullName;
+    protected readonly string saveFolder = Directory.CreateTempSubdirectory("game-test").FullName;
 
-    protected void Start(string scene = "Login") => Host.Start(data, scene);
+    protected void Start(string scene = "Login") => Host.Start(saveFolder, scene);
 
     /// <summary>Restarts the program on the same save folder.</summary>
-    protected void Restart(string scene = "Login") => Host.Start(data, scene);
+    protected void Restart(string scene = "Login") => Host.Start(saveFolder, scene);
 
     /// <summary>Starts for the first time, agrees to GDPR, plays as a guest and closes the daily reward.</summary>
     protected void StartAsGuest()
@@ -47,6 +47,6 @@ public abstract class SceneTest : IDisposable
     public void Dispose()
     {
         EngineLoop.Reset();
-        Directory.Delete(data, true);
+        Directory.Delete(saveFolder, true);
     }
 }
