@@ -15,9 +15,9 @@ public class TotalSaveData :ISerializationCallbackReceiver
 	public int userGold;
 	public int totalPelicon;
 	/// <summary>
-	/// Holds exactly three item counters unless loaded data replaces the array.
+	/// Holds one counter per ITEM_KIND unless loaded data replaces the array.
 	/// </summary>
-	public int[] itemCount = new int[3];
+	public int[] itemCount = new int[(int)ITEM_KIND.MAX];
 
 
 	public int totalStar;
